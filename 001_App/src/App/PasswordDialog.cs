@@ -1,0 +1,142 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace App
+{
+    public class PasswordDialog : Form
+    {
+        private IContainer components;
+        private Button cancelButton;
+        private Button okButton;
+        private TextBox oldPasswordTextBox;
+        private Label oldPasswordLabel;
+        private Label newPasswordLabel;
+        private TextBox newPasswordTextBox;
+        private Label confirmLabel;
+        private TextBox confirmTextBox;
+
+        public PasswordDialog()
+        {
+            InitializeComponent();
+        }
+
+        private void CancelButton_Click( object sender, EventArgs e )
+        {
+            Close();
+        }
+
+        private void OkButton_Click( object sender, EventArgs e )
+        {
+            if(oldPasswordTextBox.Text == Properties.AppSettings.Default.Pass )
+            {
+                if (newPasswordTextBox.Text == confirmTextBox.Text)
+                {
+                    Properties.AppSettings.Default.Pass = confirmTextBox.Text;
+                    Properties.AppSettings.Default.Save();
+                    Close();
+                }
+                else
+                {
+                    MessageBox.Show(ErrorCode.Incorrect);
+                }
+            }
+            else
+            {
+                MessageBox.Show(ErrorCode.Incorrect);
+            }
+        }
+
+        protected  override void Dispose( bool disposing )
+        {
+            if( disposing && ( components != null ) )
+            {
+                components.Dispose();
+            }
+            base.Dispose( disposing );
+        }
+
+        private void  InitializeComponent()
+        {
+            cancelButton = new Button();
+            okButton = new Button();
+            oldPasswordTextBox = new TextBox();
+            oldPasswordLabel = new Label();
+            newPasswordLabel = new Label();
+            newPasswordTextBox = new TextBox();
+            confirmLabel = new Label();
+            confirmTextBox = new TextBox();
+            SuspendLayout();
+            cancelButton.Location = new Point( 245, 99 );
+            cancelButton.Name = ErrorCode.Cancel;
+            cancelButton.Size = new Size( 75, 23 );
+            cancelButton.TabIndex = 0;
+            cancelButton.Text = ErrorCode.Cancel;
+            cancelButton.UseVisualStyleBackColor = true;
+            cancelButton.Click += new EventHandler( CancelButton_Click );
+            okButton.Location = new Point( 164, 99 );
+            okButton.Name = ErrorCode.OK;
+            okButton.Size = new Size( 75, 23 );
+            okButton.TabIndex = 1;
+            okButton.Text = ErrorCode.OK;
+            okButton.UseVisualStyleBackColor = true;
+            okButton.Click += new EventHandler( OkButton_Click );
+            oldPasswordTextBox.Location = new Point( 96, 21 );
+            oldPasswordTextBox.Name = ErrorCode.OldPassword;
+            oldPasswordTextBox.PasswordChar = '*';
+            oldPasswordTextBox.Size = new Size( 224, 20 );
+            oldPasswordTextBox.TabIndex = 3;
+            oldPasswordLabel.AutoSize = true;
+            oldPasswordLabel.Location = new Point( 12, 24 );
+            oldPasswordLabel.Name = ErrorCode.OldPassword;
+            oldPasswordLabel.Size = new Size( 72, 13 );
+            oldPasswordLabel.TabIndex = 4;
+            oldPasswordLabel.Text = ErrorCode.OldPassword;
+            newPasswordLabel.AutoSize = true;
+            newPasswordLabel.Location = new Point( 12, 50 );
+            newPasswordLabel.Name = ErrorCode.NewPassword;
+            newPasswordLabel.Size = new Size( 78, 13 );
+            newPasswordLabel.TabIndex = 6;
+            newPasswordLabel.Text = ErrorCode.NewPassword;
+            newPasswordTextBox.Location = new Point( 96, 47 );
+            newPasswordTextBox.Name = ErrorCode.NewPassword;
+            newPasswordTextBox.PasswordChar = '*';
+            newPasswordTextBox.Size = new Size( 224, 20 );
+            newPasswordTextBox.TabIndex = 5;
+            confirmLabel.AutoSize = true;
+            confirmLabel.Location = new Point( 12, 76 );
+            confirmLabel.Name = ErrorCode.Confirm;
+            confirmLabel.Size = new Size( 42, 13 );
+            confirmLabel.TabIndex = 8;
+            confirmLabel.Text = ErrorCode.Confirm;
+            confirmTextBox.Location = new Point( 96, 73 );
+            confirmTextBox.Name = ErrorCode.ConfirmNewPassword;
+            confirmTextBox.PasswordChar = '*';
+            confirmTextBox.Size = new Size( 224, 20 );
+            confirmTextBox.TabIndex = 7;
+            AutoScaleDimensions = new SizeF( 6F, 13F );
+            AutoScaleMode = AutoScaleMode.Font;
+            ClientSize = new Size( 332, 133 );
+            ControlBox = false;
+            Controls.Add( confirmLabel );
+            Controls.Add( confirmTextBox );
+            Controls.Add( newPasswordLabel );
+            Controls.Add( newPasswordTextBox );
+            Controls.Add( oldPasswordLabel );
+            Controls.Add( oldPasswordTextBox );
+            Controls.Add( okButton );
+            Controls.Add( cancelButton );
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            Name = ErrorCode.ChangePassword;
+            ShowIcon = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.CenterParent;
+            Text = ErrorCode.ChangePassword;
+            ResumeLayout( false );
+            PerformLayout();
+        }
+    }
+}

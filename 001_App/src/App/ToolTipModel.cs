@@ -1,0 +1,24 @@
+using SourceGrid.Cells.Models;
+using SourceGrid;
+using System.Data;
+
+namespace App
+{
+    class ToolTipModel : IToolTipText
+    {
+        public string GetToolTipText( CellContext context )
+        {
+            DataGrid grid = ( DataGrid )context.Grid;
+            DataRowView row = ( DataRowView ) grid.Rows.IndexToDataSourceRow( context.Position.Row );
+            DataRowView owner = row;
+            if( owner == null )
+            {
+                return string.Empty;
+            }
+
+            return ErrorCode.UseMouseRightButtonToCancel;
+        }
+
+        public static readonly ToolTipModel Instance = new ToolTipModel();
+    }
+}

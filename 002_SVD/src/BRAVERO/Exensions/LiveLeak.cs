@@ -1,0 +1,178 @@
+#region Usings
+
+using Newtonsoft.Json;
+using BRAVERO.Extensions;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Drawing;
+using System.Text.RegularExpressions;
+using System.Net;
+using System.Threading.Tasks;
+using System.ServiceModel.Syndication;
+using SelriRex.Properties;
+using System.Web;
+
+#endregion
+
+namespace BRAVERO.Exensions
+{
+    [Export(typeof(IExtensionContract))]
+    public class LiveLeak : IExtensionContract
+    {
+        #region Properties
+
+        public string Password { get; set; }
+        public string UserName { get; set; }
+        public bool IsAdult
+        {
+            get { return false; }
+        }
+
+        public ExtensionStatus ExtensionStatus
+        {
+            get { return ExtensionStatus.Functioning; }
+        }
+        public string Name
+        {
+            get { return "LiveLeak"; }
+        }
+        public string UID
+        {
+            get { return "LiveLeak"; }
+        }
+        public override string ToString()
+        {
+            return this.Name;
+        }
+        public string Description
+        {
+            get { return "LiveLeak is a UK-based video sharing website that lets users post and share videos."; }
+        }
+
+        public string[] Domains
+        {
+            get { return new string[] { "liveleak.com", "www.liveleak.com" }; }
+        }
+
+        public Bitmap Favicon
+        {
+            get { return Resources.liveleak; }
+        }
+        #endregion
+
+
+        #region Methods
+
+        public IEnumerable<VideoInfo> GetVideo(Uri url)
+        {
+            var d = getLeak(url);
+            foreach (var item in d)
+            {
+                yield return item;
+            }
+        }
+        private IEnumerable<VideoInfo> getLeak(Uri url)
+        {
+
+            WebClient webClient = new WebClient();
+            string getPageData = webClient.DownloadString(url);
+
+            // Lookarounds keep only the address between `file: "` and the following `",`; (?s)
+            // lets a match run across line breaks, and the lazy .+? stops at the first closing
+            // quote.
+            string Regx = "(?s)(?<=file: \").+?(?=\",)";
+            string RegxYTnew = "(?s)(?<="
+                + Regex.Escape("src=\"http://www.youtube.com/embed/") + ").+?(?="
+                + Regex.Escape("?") + ")";
+            string RegxTitle = "(?s)(?<=<title>).+?(?=</title>)";
+            string RegxDescr = "(?s)(?<=description\" content=\").+?(?=\">)";
+            // A direct clip takes precedence, so a page holding both a clip and a YouTube embed
+            // yields only its own clip; a page with neither yields nothing.
+            if (Regex.IsMatch(getPageData, Regx))
+                yield return new VideoInfo(this, Regex.Match(getPageData, RegxTitle).Value, "", url, Regex.Match(getPageData, RegxDescr).Value, Regex.Match(getPageData, Regx).Value);
+            else if (Regex.IsMatch(getPageData, RegxYTnew))
+            {
+                YouTube item = new YouTube();
+                // Embedded clips are rebuilt as a watch address and handed to the YouTube
+                // extension, whose results pass through unchanged.
+                foreach (VideoInfo info in item.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}", Regex.Match(getPageData, RegxYTnew).Value))))
+                {
+                    yield return info;
+                }
+            }
+        
+}
+
+        public VideoQuality Quality { get; set; }
+        public bool PreferList { get; set; }
+        public async Task GetVideo(VideoInfo vi)
+        {
+            try
+            {
+                // Every listed quality selects the 270p stream; any other value selects 720p. A
+                // clip address lacking either marker is left as it is.
+                if (Quality == VideoQuality.Highres || Quality == VideoQuality.Highres4K || Quality == VideoQuality.HighresHD || Quality == VideoQuality.Hyperres || Quality == VideoQuality.Hyperres4K || Quality == VideoQuality.Lowres || Quality == VideoQuality.Med360 || Quality == VideoQuality.Med480)
+                {
+                    vi.VideoUrl = vi.VideoUrl.Replace("h264_720p", "h264_270p");
+                }
+                else
+                {
+                    if (vi.VideoUrl.Contains("h264_270p"))
+                        vi.VideoUrl = vi.VideoUrl.Replace("h264_270p", "h264_720p");
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+        public string Extension
+        {
+            get { return ".mp4"; }
+        }
+        #endregion
+
+
+        #region Search
+      
+        public IEnumerable<VideoInfo> Search(string query, int count)
+        {
+            MatchCollection searchl = null;
+            try
+            {
+                WebClient webClient = new WebClient();
+                string getPageData = webClient.DownloadString(string.Format("http://www.liveleak.com/browse?q={0}", HttpUtility.UrlEncode(query)));
+                // Each result id is the text between "item_li_" and the next quote.
+                string Regx1 = "(?s)(?<=item_li_).+?(?=\")";
+                if (Regex.IsMatch(getPageData, Regx1))
+                    searchl = Regex.Matches(getPageData, Regx1);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            if (searchl != null)
+            {
+                int c = 0;
+                foreach (Match m in searchl)
+                {
+                    // Every search hit costs one more page download; a hit whose page holds no
+                    // clip yields nothing but still counts toward the limit.
+                    foreach (VideoInfo item in getLeak(new Uri(string.Format("http://www.liveleak.com/view?i={0}", m.Value))))
+                    {
+                        yield return item;
+                    }
+                    c++;
+                    // The limit counts pages, not yielded items, and is checked only after the
+                    // first page, so a count of zero or below never stops the loop.
+                    if (count == c)
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+        #endregion
+    }
+}
