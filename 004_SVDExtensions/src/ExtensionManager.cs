@@ -27,7 +27,7 @@ namespace SVD.Extensions {
       get {
         // The query is deferred, so each enumeration re-reads ExtensionStatus and reflects status
         // changes made after construction.
-        return from e in this.extensions where e.ExtensionStatus == ExtensionStatus.Enabled select e;
+        return from e in this.extensions where e.ExtensionStatus == ExtensionStatus.ENABLED select e;
       }
     }
 
