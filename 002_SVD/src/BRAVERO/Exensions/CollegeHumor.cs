@@ -5,7 +5,8 @@ using System.Net.Mail;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using System.ComponentModel.Composition;
-using BRAVERO.Extensions;
+using SVD.Extensions;
+using SVD.Exensions;
 using System.ServiceModel.Syndication;
 using System.Drawing;
 
@@ -31,7 +32,7 @@ namespace BRAVERO.Exensions
 
         public string Extension { get { return ".mp4"; } }
 
-        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.Stable; } }
+        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ENABLED; } }
 
         public string UID
         {
@@ -117,15 +118,15 @@ namespace BRAVERO.Exensions
                         // Webm low quality is the fallback for any Quality value not matched
                         // below. Low maps to webm high, so each level picks a different file.
                         string strVideoUrl = jsoMedium.video.webm.low_quality.Value;
-                        if (Quality == VideoQuality.Highest || Quality == VideoQuality.HD || Quality == VideoQuality.High)
+                        if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.Quality720P || Quality == VideoQuality.QualityHigh)
                         {
                             strVideoUrl = jsoMedium.video.mp4.high_quality.Value;
                         }
-                        else if (Quality == VideoQuality.Medium || Quality == VideoQuality.SD)
+                        else if (Quality == VideoQuality.QualityMedium || Quality == VideoQuality.Quality480P)
                         {
                             strVideoUrl = jsoMedium.video.mp4.low_quality.Value;
                         }
-                        else if (Quality == VideoQuality.Low)
+                        else if (Quality == VideoQuality.QualityLow)
                         {
                             strVideoUrl = jsoMedium.video.webm.high_quality.Value;
                         }

@@ -1,7 +1,8 @@
 #region Usings
 
 using Newtonsoft.Json;
-using BRAVERO.Extensions;
+using SVD.Extensions;
+using SVD.Exensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -31,7 +32,7 @@ namespace BRAVERO.Exensions
 
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.Functioning; }
+            get { return ExtensionStatus.ENABLED; }
         }
         public string Name
         {
@@ -112,7 +113,7 @@ namespace BRAVERO.Exensions
             {
                 // Every listed quality selects the 270p stream; any other value selects 720p. A
                 // clip address lacking either marker is left as it is.
-                if (Quality == VideoQuality.Highres || Quality == VideoQuality.Highres4K || Quality == VideoQuality.HighresHD || Quality == VideoQuality.Hyperres || Quality == VideoQuality.Hyperres4K || Quality == VideoQuality.Lowres || Quality == VideoQuality.Med360 || Quality == VideoQuality.Med480)
+                if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.Quality2160P || Quality == VideoQuality.Quality1080P || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.Quality2160P || Quality == VideoQuality.QualityLow || Quality == VideoQuality.Quality360P || Quality == VideoQuality.Quality480P)
                 {
                     vi.VideoUrl = vi.VideoUrl.Replace("h264_720p", "h264_270p");
                 }

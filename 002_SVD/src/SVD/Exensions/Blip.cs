@@ -52,7 +52,7 @@ namespace SVD.Exensions {
 
 		}
 		public string Extension{get{return ".mp4";}}
-		public ExtensionStatus ExtensionStatus{get{return ExtensionStatus.Done;}}
+		public ExtensionStatus ExtensionStatus{get{return ExtensionStatus.ENABLED;}}
 		public string UID{get{return "Blip";}}
 		public string Name{get{return "Blip";}}
 		public override string ToString(){return Name;}

@@ -36,7 +36,7 @@ namespace SVD.Exensions {
 		}
 		public VideoQuality Quality { get; set; }
 		public string Extension{get{return ".flv";}}
-		public ExtensionStatus ExtensionStatus{get{return ExtensionStatus.Done;}}
+		public ExtensionStatus ExtensionStatus{get{return ExtensionStatus.ENABLED;}}
 		public string UID{get{return "Bofunk";}}
 		public string Name{get{return "Bofunk";}}
 		public override string ToString(){return Name;}

@@ -84,7 +84,7 @@ namespace SVD.Exensions
         {
             get
             {
-                return ExtensionStatus.Stable;
+                return ExtensionStatus.ENABLED;
             }
         }
 

@@ -29,7 +29,7 @@ namespace SVD.Exensions {
 		}
 		public VideoQuality Quality { get; set; }
 		public string Extension{get{return ".flv";}}
-		public ExtensionStatus ExtensionStatus{get{return ExtensionStatus.Done;}}
+		public ExtensionStatus ExtensionStatus{get{return ExtensionStatus.ENABLED;}}
 		public string UID{get{return "ClipChef";}}
 		public string Name{get{return "ClipChef";}}
 		public override string ToString(){return Name;}

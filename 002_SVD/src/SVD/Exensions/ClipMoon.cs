@@ -56,7 +56,7 @@ namespace SVD.Exensions
         {
             get 
             {
-                return ExtensionStatus.Alive;
+                return ExtensionStatus.ENABLED;
             }
         }
         public string UID { 

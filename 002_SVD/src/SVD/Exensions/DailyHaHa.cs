@@ -14,7 +14,6 @@ using System.IO;
 using System.ServiceModel;
 using SelriRex;
 using System.Text;
-using SVD_Preview_Downloader.HelpingClasses;
 using System.Windows.Forms;
 using System.Windows;
 
@@ -43,7 +42,7 @@ namespace SVD.Exensions
 
         public string Extension { get { return ".mp4"; } }
 
-        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.None; } }
+        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ENABLED; } }
         public string UID { get { return "DailyHaHa"; } }
 
         public string Name
@@ -175,7 +174,7 @@ namespace SVD.Exensions
 
         public Bitmap Favicon
         {
-            get { return Properties.Resources.dailyhaha; }
+            get { return SelriRex.Properties.Resources.dailyhaha; }
 
         }
 

@@ -11,7 +11,6 @@ using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web;
-using VimeoAPI;
 
 namespace SVD.Exensions
 {
@@ -40,8 +39,8 @@ namespace SVD.Exensions
                     dynamic motions = JsonConvert.DeserializeObject(Uri.UnescapeDataString(Regex.Match(html, pattern).Value));
                     // Each quality band first tries its matching stream. If that stream is null it
                     // falls back to the highest stream available, not the next lower one. For
-                    // example, SD480 with no stream_h264_url may get hd1080 if present.
-                    if ((Quality == VideoQuality.HD1080) || (Quality == VideoQuality.HD3072) || (Quality == VideoQuality.HD4096))
+                    // example, Quality480P with no stream_h264_url may get hd1080 if present.
+                    if ((Quality == VideoQuality.Quality1080P) || (Quality == VideoQuality.Quality2160P) || (Quality == VideoQuality.Quality2160P))
                     {
                         // Reading .Value on a stream key missing from the JSON throws at runtime,
                         // so every key named here must exist in the info object, even with a null
@@ -57,7 +56,7 @@ namespace SVD.Exensions
                     }
                     else
                     {
-                        if ((Quality == VideoQuality.HD720) || (Quality == VideoQuality.HD))
+                        if ((Quality == VideoQuality.Quality720P) || (Quality == VideoQuality.QualityHigh))
                         {
                             if ((motions.stream_h264_hd_url.Value != null))
                             {
@@ -70,7 +69,7 @@ namespace SVD.Exensions
                         }
                         else
                         {
-                            if ((Quality == VideoQuality.SD720))
+                            if ((Quality == VideoQuality.Quality520P))
                             {
                                 if ((motions.stream_h264_hq_url.Value != null))
                                 {
@@ -84,7 +83,7 @@ namespace SVD.Exensions
                             }
                             else
                             {
-                                if ((Quality == VideoQuality.SD480) || (Quality == VideoQuality.SD360))
+                                if ((Quality == VideoQuality.Quality480P) || (Quality == VideoQuality.Quality360P))
                                 {
                                     if ((motions.stream_h264_url.Value != null))
                                     {
@@ -175,7 +174,7 @@ namespace SVD.Exensions
         }
 
         public string Extension { get { return ".mp4"; } }
-        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ExtensionStable; } }
+        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ENABLED; } }
 
         public string UID { get { return "Dailymotion"; } }
 

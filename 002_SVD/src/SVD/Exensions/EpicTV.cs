@@ -44,7 +44,7 @@ namespace SVD.Exensions
         {
             get
             {
-                return ExtensionStatus.Active;
+                return ExtensionStatus.ENABLED;
             }
         }
         public string UID
@@ -121,27 +121,27 @@ namespace SVD.Exensions
 
                 try
                 {
-                    // Branches are tested in order, so Fullhd always selects the second link and
+                    // Branches are tested in order, so Quality1080P always selects the second link and
                     // never reaches the later branches that also list it.
-                    if (Quality == VideoQuality.Fullhd || Quality == VideoQuality.Mobile)
+                    if (Quality == VideoQuality.Quality1080P || Quality == VideoQuality.Quality240P)
                     {
                         result = matches[1].Value;
                     }
-                    else if (Quality == VideoQuality.Fullhd || Quality == VideoQuality.Hd)
+                    else if (Quality == VideoQuality.Quality1080P || Quality == VideoQuality.Quality720P)
                     {
                         result = matches[2].Value;
                     }
-                    else if (Quality == VideoQuality.Fullhd || Quality == VideoQuality.Hq || Quality == VideoQuality.Hqold)
+                    else if (Quality == VideoQuality.Quality1080P || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.Quality480P)
                     {
                         result = matches[3].Value;
                     }
-                    else if (Quality == VideoQuality.Fullhd || Quality == VideoQuality.Fullhdhq)
+                    else if (Quality == VideoQuality.Quality1080P || Quality == VideoQuality.Quality2160P)
                     {
                         result = matches[4].Value;
                     }
-                    else if (Quality == VideoQuality.Fullhdhqold || Quality == VideoQuality.Sd || Quality == VideoQuality.Sq)
+                    else if (Quality == VideoQuality.Quality520P || Quality == VideoQuality.Quality360P || Quality == VideoQuality.QualityMedium)
                     {
-                        // Fullhdhqold, Sd and Sq select the sixth link.
+                        // Quality520P, Quality360P and QualityMedium select the sixth link.
                         result = matches[5].Value;
                     }
                 }

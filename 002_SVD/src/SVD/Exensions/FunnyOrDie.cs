@@ -12,7 +12,6 @@ using System.Collections;
 using System.IO.Compression;
 using System.ServiceModel;
 using SelriRex;
-using SVD_Preview_Downloader.HelpingClasses;
 using System.Windows.Forms;
 using System.Windows;
 
@@ -33,7 +32,7 @@ namespace SVD.Exensions
                 // Any of the four named qualities picks the part before '|'. Every other quality
                 // picks the part after it. Both parts come from the '|' form built in getXtube, so
                 // a value without '|' leaves only l9[0].
-                if (Quality == VideoQuality.High || Quality == VideoQuality.Medium || Quality == VideoQuality.Low || Quality == VideoQuality.Highest)
+                if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityMedium || Quality == VideoQuality.QualityLow || Quality == VideoQuality.QualityHigh)
                 {
                     vi.VideoUrl = l9[0];
                     return;
@@ -53,7 +52,7 @@ namespace SVD.Exensions
 
         public string Extension { get { return ".mp4"; } }
 
-        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.None; } }
+        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ENABLED; } }
         public string UID { get { return "FunnyOrDie"; } }
 
         public string Name
@@ -150,7 +149,7 @@ namespace SVD.Exensions
 
         public Bitmap Favicon
         {
-            get { return Properties.Resources.funnyordie; }
+            get { return SelriRex.Properties.Resources.funnyordie; }
 
         }
     }

@@ -46,7 +46,7 @@ namespace SVD.Exensions
 
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.Good; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         #endregion

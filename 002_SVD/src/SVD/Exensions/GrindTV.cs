@@ -46,7 +46,7 @@ namespace SVD.Exensions
                 vi.VideoUrl = items[0].file.Value;
 
                 // These qualities ask for the second entry of the array.
-                if (Quality == VideoQuality.Ultrahd || Quality == VideoQuality.Hdhigh || Quality == VideoQuality.Hqhigh || Quality == VideoQuality.Mobile)
+                if (Quality == VideoQuality.Quality2160P || Quality == VideoQuality.Quality1080P || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityLow)
                 {
                     try
                     {
@@ -76,7 +76,7 @@ namespace SVD.Exensions
         {
             get
             {
-                return ExtensionStatus.Active;
+                return ExtensionStatus.ENABLED;
             }
         }
         public string UID

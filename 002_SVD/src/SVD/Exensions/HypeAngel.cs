@@ -45,7 +45,7 @@ namespace SVD.Exensions
         {
             get 
             {
-                return SVD.Extensions.ExtensionStatus.Alive;
+                return SVD.Extensions.ExtensionStatus.ENABLED;
             }
         }
         public string UID 
@@ -116,7 +116,7 @@ namespace SVD.Exensions
 
             if (Regex.IsMatch(content, urlpattern))
             {
-                SVD.Extensions.YouTube youtube = new SVD.Extensions.YouTube();
+                SVD.Exensions.YouTube youtube = new SVD.Exensions.YouTube();
                 // Only the first YouTube result is kept.
                 foreach (var item in youtube.GetVideo(new Uri(string.Format("http://www.youtube.com/watch?v={0}",Regex.Match(content, urlpattern).Value))))
 			    {

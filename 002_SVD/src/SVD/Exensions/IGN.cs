@@ -48,7 +48,7 @@ namespace SVD.Exensions
 
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.Working; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         public string UID

@@ -47,7 +47,7 @@ namespace SVD.Exensions
         /// <summary>
         /// Gets the ExtensionStatus
         /// </summary>
-        public Extensions.ExtensionStatus ExtensionStatus { get { return Extensions.ExtensionStatus.Stable; } }
+        public Extensions.ExtensionStatus ExtensionStatus { get { return Extensions.ExtensionStatus.ENABLED; } }
 
         /// <summary>
         /// Gets the unique identifier of the extension
@@ -115,44 +115,44 @@ namespace SVD.Exensions
                 // branch matches or the chosen index is missing.
                 string jsonQuality = obj.videoFiles[0].url.Value;
 
-                // Each quality maps to a fixed position in videoFiles, for example Best or 1080
+                // Each quality maps to a fixed position in videoFiles, for example QualityHigh or 1080
                 // reads index 4 and 720 reads index 3. If that position is absent, the exception
                 // is swallowed and the default link from index 0 stays.
                 try
                 {
 
                     //1080
-                    if (Quality == Extensions.VideoQuality.Best || Quality == Extensions.VideoQuality.FullHD1080 || Quality == Extensions.VideoQuality.HighDefinition1080)
+                    if (Quality == Extensions.VideoQuality.QualityHigh || Quality == Extensions.VideoQuality.Quality1080P || Quality == Extensions.VideoQuality.Quality1080P)
                     {
                         jsonQuality = obj.videoFiles[4].url.Value;
                     }
                     //720
-                    else if (Quality == Extensions.VideoQuality.Best || Quality == Extensions.VideoQuality.HighDefinition720)
+                    else if (Quality == Extensions.VideoQuality.QualityHigh || Quality == Extensions.VideoQuality.Quality720P)
                     {
                         jsonQuality = obj.videoFiles[3].url.Value;
                     }
                     //480
-                    else if (Quality == Extensions.VideoQuality.Best || Quality == Extensions.VideoQuality.vhq480)
+                    else if (Quality == Extensions.VideoQuality.QualityHigh || Quality == Extensions.VideoQuality.Quality480P)
                     {
                         jsonQuality = obj.videoFiles[0].url.Value;
                     }
                     //240
-                    else if (Quality == Extensions.VideoQuality.Medium || Quality == Extensions.VideoQuality.Medium240 || Quality == Extensions.VideoQuality.High240)
+                    else if (Quality == Extensions.VideoQuality.QualityMedium || Quality == Extensions.VideoQuality.Quality240P || Quality == Extensions.VideoQuality.Quality240P)
                     {
                         jsonQuality = obj.videoFiles[5].url.Value;
                     }
                     //180
-                    else if (Quality == Extensions.VideoQuality.Medium || Quality == Extensions.VideoQuality.hqmedium)
+                    else if (Quality == Extensions.VideoQuality.QualityMedium || Quality == Extensions.VideoQuality.Quality144P)
                     {
                         jsonQuality = obj.videoFiles[2].url.Value;
                     }
                     //104
-                    else if (Quality == Extensions.VideoQuality.Worst || Quality == Extensions.VideoQuality.FullMedium104)
+                    else if (Quality == Extensions.VideoQuality.QualityLow || Quality == Extensions.VideoQuality.QualityLow)
                     {
                         jsonQuality = obj.videoFiles[1].url.Value;
                     }
                     //90
-                    else if (Quality == Extensions.VideoQuality.Worst || Quality == Extensions.VideoQuality.hqdefault90)
+                    else if (Quality == Extensions.VideoQuality.QualityLow || Quality == Extensions.VideoQuality.Unknown)
                     {
                         jsonQuality = obj.videoFiles[6].url.Value;
                     }

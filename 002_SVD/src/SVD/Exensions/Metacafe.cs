@@ -74,8 +74,8 @@ namespace SVD.Exensions {
                 catch (Exception) { }
 
                 // Every quality other than these four keeps the standard MP4 link.
-                if(Quality == VideoQuality.High || Quality == VideoQuality.Medium ||
-                    Quality == VideoQuality.Best || Quality == VideoQuality.Better) {
+                if(Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityMedium ||
+                    Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh) {
                     try { vi.VideoUrl = k.highDefinitionMP4.mediaURL.Value; }
                     catch (Exception) { }
                 }
@@ -142,7 +142,7 @@ namespace SVD.Exensions {
         /// Release - Releasable Version of Extension.
         /// </summary>
         public ExtensionStatus ExtensionStatus {
-            get { return ExtensionStatus.Alpha; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         /// <summary>

@@ -36,11 +36,11 @@ namespace SVD.Exensions
 				vi.VideoUrl = dataString.video.encodings.mobile.sources[0].src.Value;
 				// All four higher qualities share the single hd encoding; each branch reads the
 				// first source only.
-				if (Quality == VideoQuality.High || Quality == VideoQuality.veryHigh || Quality == VideoQuality.veryHighest || Quality == VideoQuality.Highest)
+				if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh)
 				{
 					vi.VideoUrl = dataString.video.encodings.hd.sources[0].src.Value;
 				}
-				else if (Quality == VideoQuality.Medium || Quality == VideoQuality.Low || Quality == VideoQuality.veryLow)
+				else if (Quality == VideoQuality.QualityMedium || Quality == VideoQuality.QualityLow || Quality == VideoQuality.QualityLow)
 				{
 					vi.VideoUrl = dataString.video.encodings.sd.sources[0].src.Value;
 				}
@@ -63,7 +63,7 @@ namespace SVD.Exensions
         {
             get
             {
-               return ExtensionStatus.Stable;
+               return ExtensionStatus.ENABLED;
             }
         }
         public string UID

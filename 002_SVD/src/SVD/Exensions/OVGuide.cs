@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Net;
 using SVD.Extensions;
-using Yayaaay;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using System.Web;
@@ -37,7 +36,7 @@ namespace SVD.Exensions
 
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.Active; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         public string UID
@@ -148,7 +147,7 @@ namespace SVD.Exensions
 
         public Bitmap Favicon
         {
-            get { return Properties.Resources.ovguide; }
+            get { return SelriRex.Properties.Resources.ovguide; }
         }
     }
 }

@@ -12,7 +12,6 @@ using System.Collections;
 using System.IO.Compression;
 using System.ServiceModel;
 using SelriRex;
-using SVD_Preview_Downloader.HelpingClasses;
 using System.Windows.Forms;
 using System.Windows;
 
@@ -40,7 +39,7 @@ namespace SVD.Exensions
 
         public string Extension { get { return ".mp4"; } }
 
-        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.None; } }
+        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ENABLED; } }
         public string UID { get { return "Pornhost"; } }
 
         public string Name
@@ -136,7 +135,7 @@ namespace SVD.Exensions
 
         public Bitmap Favicon
         {
-            get { return Properties.Resources.pornhost; }
+            get { return SelriRex.Properties.Resources.pornhost; }
 
         }
     }

@@ -40,7 +40,7 @@ namespace SVD.Exensions
 
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.Alpha; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         /// <summary>

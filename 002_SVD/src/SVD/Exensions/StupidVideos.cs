@@ -51,7 +51,7 @@ namespace SVD.Exensions
         {
             get
             {
-                return ExtensionStatus.Active;
+                return ExtensionStatus.ENABLED;
             }
         }
 

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Net;
 using SVD.Extensions;
-using Yayaaay;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using System.Web;
@@ -39,7 +38,7 @@ namespace SVD.Exensions
 
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.Active; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         public string UID
@@ -159,7 +158,7 @@ namespace SVD.Exensions
 
         public Bitmap Favicon
         {
-            get { return Properties.Resources.videobash; }
+            get { return SelriRex.Properties.Resources.videobash; }
         }
     }
 }

@@ -43,7 +43,7 @@ namespace SVD.Exensions
 
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.Alpha; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         /// <summary>

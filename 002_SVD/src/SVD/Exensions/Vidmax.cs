@@ -37,7 +37,7 @@ namespace SVD.Exensions
 
 		public ExtensionStatus ExtensionStatus
 		{
-			get { return ExtensionStatus.Development; }
+			get { return ExtensionStatus.ENABLED; }
 		}
 
 		public string UID
@@ -208,7 +208,7 @@ namespace SVD.Exensions
 
 		public ExtensionStatus ExtensionStatus
 		{
-			get { return ExtensionStatus.Development; }
+			get { return ExtensionStatus.ENABLED; }
 		}
 
 		public string UID

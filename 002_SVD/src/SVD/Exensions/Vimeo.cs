@@ -40,10 +40,10 @@ namespace SVD.Exensions
                 // The result is dynamic, so a missing request, files or h264 object only shows up
                 // as a runtime failure on member access.
                 dynamic _vimeoVideoData = JsonConvert.DeserializeObject(_VimeoVideoConfig);
-                // Quality tiers map onto the player config's h264 entries: hd1080p, hd720p, hd960p
-                // and high ask for "hd"; sd640p, auto, high960p and medium ask for "mobile"; any
-                // other value asks for "sd".
-                if (Quality == VideoQuality.hd1080p || Quality == VideoQuality.hd720p || Quality == VideoQuality.hd960p || Quality == VideoQuality.high)
+                // Quality tiers map onto the player config's h264 entries: 1080P, 720P, 2160P
+                // and QualityHigh ask for "hd"; 360P, Unknown, 520P and QualityMedium ask for
+                // "mobile"; any other value asks for "sd".
+                if (Quality == VideoQuality.Quality1080P || Quality == VideoQuality.Quality720P || Quality == VideoQuality.Quality2160P || Quality == VideoQuality.QualityHigh)
                 {
                     if (_vimeoVideoData.request.files.h264.hd != null)
                     {
@@ -54,7 +54,7 @@ namespace SVD.Exensions
                         GetDefaultVideoQ(vi, _vimeoVideoData);
                     }
                 }
-                else if (Quality == VideoQuality.sd640p || Quality == VideoQuality.auto || Quality == VideoQuality.high960p || Quality == VideoQuality.medium)
+                else if (Quality == VideoQuality.Quality360P || Quality == VideoQuality.Unknown || Quality == VideoQuality.Quality520P || Quality == VideoQuality.QualityMedium)
                 {
                     if (_vimeoVideoData.request.files.h264.mobile != null)
                     {
@@ -172,7 +172,7 @@ namespace SVD.Exensions
             }
         }
 
-        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.stable; } }
+        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ENABLED; } }
 
         public Bitmap Favicon { get { return SelriRex.Properties.Resources.vimeo; } }
     }

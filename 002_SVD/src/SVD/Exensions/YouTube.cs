@@ -15,7 +15,6 @@ using SelriRex;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using System.IO;
-using OpenNETCF.Web;
 using System.Threading.Tasks;
 using SelriRex.Properties;
 
@@ -60,7 +59,7 @@ namespace SVD.Exensions
         /// </summary>
         public ExtensionStatus ExtensionStatus
         {
-            get { return ExtensionStatus.NoErrors; }
+            get { return ExtensionStatus.ENABLED; }
         }
 
         /// <summary>
@@ -131,14 +130,12 @@ namespace SVD.Exensions
                 #region Getting info about video
 
                 YouTubeUri uri;
-                // The cast assumes each VideoQuality value has the same underlying number as the
-                // matching YouTubeQuality member.
-                uri = await YouTubeGetter.GetVideoUriAsync(vi.id, (YouTubeQuality)Quality, UserName, Password);
+                uri = await YouTubeGetter.GetVideoUriAsync(vi.id, Quality, UserName, Password);
                 // A null result means no stream in the requested quality, so a second request is
-                // made for FLV360.
+                // made for Quality360P.
                 if (uri == null)
                 {
-                    uri = await YouTubeGetter.GetVideoUriAsync(vi.id, YouTubeQuality.FLV360, UserName, Password);
+                    uri = await YouTubeGetter.GetVideoUriAsync(vi.id, VideoQuality.Quality360P, UserName, Password);
                 }
 
                 #endregion
@@ -188,7 +185,7 @@ namespace SVD.Exensions
                     id = Regex.Match(url.OriginalString, vidRegExp).Value;
                     gdataLink = @"http://gdata.youtube.com/feeds/api/videos/" + id + "?v=2";
 
-                    XDocument xnodes = XDocument.Load(XmlReader.Create(gdataLink));
+                    XDocument xnodes = XDocument.Load(gdataLink);
                     XmlNamespaceManager namespaceManager = new XmlNamespaceManager(new NameTable());
                     // XPath has no default namespace, so the root's namespace is bound to the
                     // prefix "t" to let the element paths below match.

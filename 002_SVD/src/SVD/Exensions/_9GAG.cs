@@ -58,7 +58,7 @@ namespace SVD.Exensions
 
         public SVD.Extensions.ExtensionStatus ExtensionStatus
         {
-            get { return SVD.Extensions.ExtensionStatus.Alive; }
+            get { return SVD.Extensions.ExtensionStatus.ENABLED; }
         }
 
         public string UID
@@ -127,7 +127,7 @@ namespace SVD.Exensions
 
             if (Regex.IsMatch(content, urlpattern) && Regex.Match(content, urlpattern).Value == "1")
             {
-                SVD.Extensions.YouTube youtube = new SVD.Extensions.YouTube();
+                SVD.Exensions.YouTube youtube = new SVD.Exensions.YouTube();
                 urlpattern = "(?s)(?<=" + Regex.Escape("data-external-id=\"") + ").+?(?=" + Regex.Escape("\"") + ")";
                 
                 // The external id fills a watch address. Only the first item from the YouTube

@@ -39,7 +39,7 @@ namespace SVD.Exensions
         {
             get { return ".mp4"; }
         }
-        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.Stable; } }
+        public ExtensionStatus ExtensionStatus { get { return ExtensionStatus.ENABLED; } }
         public string UID
         {
             get { return "eBaumsWorld"; }
@@ -132,10 +132,9 @@ namespace SVD.Exensions
                     }
                     yield break;
                 }
-                catch (Exception)
+                finally
                 {
 
-                    throw;
                 }    
         }
         public Bitmap Favicon { get { return SelriRex.Properties.Resources.ebaumsworld; } }

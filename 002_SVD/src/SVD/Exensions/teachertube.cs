@@ -40,7 +40,7 @@ namespace SVD.Exensions
         }
 
         public string Extension => ".mp4";
-        public ExtensionStatus ExtensionStatus => ExtensionStatus.Active;
+        public ExtensionStatus ExtensionStatus => ExtensionStatus.ENABLED;
         public string UID
         {
             get
