@@ -39,8 +39,8 @@ namespace Tests
             Assert.Equal("/media/Ow1tL9sNgt4/Quality720P.mp4", await get(VideoQuality.Quality720P));
             Assert.Equal("/media/Ow1tL9sNgt4/Quality720P.mp4", await get(VideoQuality.Quality2160P));
             Assert.Equal("/media/Ow1tL9sNgt4/Quality360P.mp4", await get(VideoQuality.Quality480P));
-            // A video with no streams: none fits.
-            await Assert.ThrowsAsync<InvalidOperationException>(() => YouTubeGetter.GetVideoUriAsync("NoSuchVideo", VideoQuality.Quality720P));
+            // A video with only a 720P stream: none fits 480P.
+            await Assert.ThrowsAsync<InvalidOperationException>(() => YouTubeGetter.GetVideoUriAsync("Hs5pHdOnly2", VideoQuality.Quality480P));
         }
     }
 }

@@ -4,8 +4,12 @@ using System.Text;
 using System.Xml;
 using System.Windows.Forms;
 
+public delegate void StatusHandler(object sender, ApiResponseEventArgs e);
+
 public class ApiWebClient : System.Net.WebClient
 {
+	public const string HashAlgorithm = "SHA1";
+
 	bool allowWriteStreamBuffering;
 	int timeout;
 

@@ -61,6 +61,10 @@ internal class AppHelpers
 		}
 	}
 
+	public const string Key = "PASSPHRASE_PLACEHOLDER";
+	public const string Salt = "SALT_PLACEHOLDER";
+	public const string Vector = "IV_PLACEHOLDER16";
+
 	public static string Encrypt( string _Text , string _PassPhrase = "PASSPHRASE_PLACEHOLDER" , string _SaltValue = "SALT_PLACEHOLDER" , string _HashAlgorithm = "SHA1" , int _PasswordIterations = 2 , string _InitVector = "IV_PLACEHOLDER16" , int _KeySize = 256 )
 	{
 		if ( String.IsNullOrEmpty( _Text ) )

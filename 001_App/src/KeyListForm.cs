@@ -260,6 +260,28 @@ public partial class KeyListForm : Form
     }
   }
 
+  private void OnActivateKeyResponse(object sender, ApiResponseEventArgs e)
+  {
+    if (this.InvokeRequired)
+    {
+      this.Invoke(new StatusHandler(this.OnActivateKeyResponse), sender, e);
+    }
+    else
+    {
+      WebClient client = (WebClient) sender;
+      if (client == null)
+        return;
+      if (!e.Success)
+        this.statusBar.Text = "" + e.Request.Item.Text;
+      else
+      {
+        this.OnRefreshClick(this, EventArgs.Empty);
+        this.statusBar.Text = "" + e.Request.Item.Text;
+      }
+      client.Dispose();
+    }
+  }
+
   private void OnAddKeyResponse(object sender, ApiResponseEventArgs e)
   {
     if (this.InvokeRequired)

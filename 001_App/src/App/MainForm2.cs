@@ -75,7 +75,7 @@ namespace App
 
         private void SearchUrl() {
             try {
-                ControlExtensions.fx(statusStrip, new Action(() => statusLabel.Text = ""));
+                ControlExtensions.InvokeIfRequired(statusStrip, new Action(() => statusLabel.Text = ""));
                 var url = urlTextBox.Text;
                 if (!url.StartsWith("http://") && !url.StartsWith("https://")) {
                     url = "http://" + url;
@@ -86,7 +86,7 @@ namespace App
                     if (cancellationSource.IsCancellationRequested) {
                         break;
                     }
-                    var account = Program.Config.Settings.gd(extension.UID);
+                    var account = Program.Config.Settings.FindAccount(extension.UID);
                     if (!account.Enabled) {
                         continue;
                     }
@@ -109,9 +109,9 @@ namespace App
                 Program.Log.Error(ex);
             }
             if (!this.cancellationSource.IsCancellationRequested) {
-                ControlExtensions.fx(this.urlSearchButton, new Action(() => this.urlSearchButton.Enabled = true));
-                ControlExtensions.fx(this.searchButton, new Action(() => this.searchButton.Enabled = true));
-                ControlExtensions.fx(this.statusStrip, new Action(() => this.statusLabel.Text = "Ready"));
+                ControlExtensions.InvokeIfRequired(this.urlSearchButton, new Action(() => this.urlSearchButton.Enabled = true));
+                ControlExtensions.InvokeIfRequired(this.searchButton, new Action(() => this.searchButton.Enabled = true));
+                ControlExtensions.InvokeIfRequired(this.statusStrip, new Action(() => this.statusLabel.Text = "Ready"));
             }
         }
 
@@ -121,19 +121,19 @@ namespace App
                 if (this.sessionVideos.FirstOrDefault(v => v.Uri == video.Uri) == null) {
                     this.sessionVideos.Add(video);
                     int row = this.videoGrid.RowsCount;                    
-                    ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid.Redim(this.videoGrid.RowsCount + 1, 2)));
+                    ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid.Redim(this.videoGrid.RowsCount + 1, 2)));
                     SourceGrid.Cells.Cell cell = new SourceGrid.Cells.Cell(video);
                     cell.Image = video.Extension.Favicon;
                     cell.ToolTipText = video.Description;
-                    ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid[row, 0] = new SourceGrid.Cells.CheckBox(null, this.selectAllButton.Checked)));
-                    ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid[row, 1] = cell));
-                    ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid[row, 1].AddController(this.toolTipController)));
+                    ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid[row, 0] = new SourceGrid.Cells.CheckBox(null, this.selectAllButton.Checked)));
+                    ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid[row, 1] = cell));
+                    ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid[row, 1].AddController(this.toolTipController)));
                 }
                 if (firstVideo) {
-                    ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid.Columns[0].AutoSizeMode = SourceGrid.AutoSizeMode.EnableAutoSizeView));
-                    ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid.Columns[1].AutoSizeMode = SourceGrid.AutoSizeMode.EnableStretch | SourceGrid.AutoSizeMode.EnableAutoSize | SourceGrid.AutoSizeMode.EnableAutoSizeView));
+                    ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid.Columns[0].AutoSizeMode = SourceGrid.AutoSizeMode.EnableAutoSizeView));
+                    ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid.Columns[1].AutoSizeMode = SourceGrid.AutoSizeMode.EnableStretch | SourceGrid.AutoSizeMode.EnableAutoSize | SourceGrid.AutoSizeMode.EnableAutoSizeView));
                 }
-                ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid.Columns.StretchToFit()));
+                ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid.Columns.StretchToFit()));
             }
         }
 
@@ -164,13 +164,13 @@ namespace App
             try
             {
                 searchTasks.Clear();
-                ControlExtensions.fx(statusStrip, new Action(() => statusLabel.Text = ""));
+                ControlExtensions.InvokeIfRequired(statusStrip, new Action(() => statusLabel.Text = ""));
                 IEnumerable<IExtensionContract> extensions = Program.Extensions.Extensions;
                 foreach (var extension in extensions) {
                     if (cancellationSource.IsCancellationRequested) {
                         break;
                     }
-                    var account = Program.Config.Settings.gd(extension.UID);
+                    var account = Program.Config.Settings.FindAccount(extension.UID);
                     if (!account.Enabled) {
                         continue;
                     }
@@ -182,9 +182,9 @@ namespace App
                 Program.Log.Error(ex);
             }
             if (!cancellationSource.IsCancellationRequested) {
-                ControlExtensions.fx(statusStrip, new Action(() => statusLabel.Text = "Ready"));
-                ControlExtensions.fx(this.urlSearchButton, new Action(() => this.urlSearchButton.Enabled = true));
-                ControlExtensions.fx(this.searchButton, new Action(() => this.searchButton.Enabled = true));
+                ControlExtensions.InvokeIfRequired(statusStrip, new Action(() => statusLabel.Text = "Ready"));
+                ControlExtensions.InvokeIfRequired(this.urlSearchButton, new Action(() => this.urlSearchButton.Enabled = true));
+                ControlExtensions.InvokeIfRequired(this.searchButton, new Action(() => this.searchButton.Enabled = true));
             }
         }
         private void SearchExtension(IExtensionContract extension) {
@@ -202,16 +202,16 @@ namespace App
             if (searchTask != null && searchTask.Status == TaskStatus.Running) {
                 cancellationSource.Cancel();
                 lock (syncRoot) {
-                    ControlExtensions.fx(statusStrip, new Action(() =>  statusLabel.Text = ""));
+                    ControlExtensions.InvokeIfRequired(statusStrip, new Action(() =>  statusLabel.Text = ""));
                 }
                 if (searchTask != null) {
                     searchTask.Wait();
                 }
             }
-            ControlExtensions.fx(this.videoGrid, new Action(() => this.videoGrid.Redim(0,2)));
-            ControlExtensions.fx(this.statusStrip, new Action(() => this.statusLabel.Text = "Ready"));
-            ControlExtensions.fx(this.urlSearchButton, new Action(() => this.urlSearchButton.Enabled = true));
-            ControlExtensions.fx(this.searchButton, new Action(() => this.searchButton.Enabled = true));
+            ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid.Redim(0,2)));
+            ControlExtensions.InvokeIfRequired(this.statusStrip, new Action(() => this.statusLabel.Text = "Ready"));
+            ControlExtensions.InvokeIfRequired(this.urlSearchButton, new Action(() => this.urlSearchButton.Enabled = true));
+            ControlExtensions.InvokeIfRequired(this.searchButton, new Action(() => this.searchButton.Enabled = true));
         }
 
         private void OkButton_Click(object sender, EventArgs e) {

@@ -1,5 +1,6 @@
 using NReco.VideoConverter;
 using SVD.Extensions;
+using c.d;
 
 namespace App
 {

@@ -157,27 +157,27 @@ namespace App
 		{
 			try
 			{
-				vItem.Status = VideoInfo.VideoInfoStatus.WaitingConv;
+				vItem.Status = VideoInfo.VideoInfoStatus.QUED_4_CONVERT;
 			
 				while (true)
 				{
 					lock (_lock)
 					{
-						if (vItem.Status == VideoInfo.VideoInfoStatus.Cancel)
+						if (vItem.Status == VideoInfo.VideoInfoStatus.CANCELED)
 							return;
 						if (_convertCount < AppSettings.Default.MaxConcurentConvert)
 						{
 							_convertCount++;
-							vItem.Status = VideoInfo.VideoInfoStatus.Conv;
+							vItem.Status = VideoInfo.VideoInfoStatus.CONVERTING;
 							break;
 						}
 					}
 
 					await Task.Delay(1000);
 				}
-				if (vItem.Status != VideoInfo.VideoInfoStatus.Cancel)
+				if (vItem.Status != VideoInfo.VideoInfoStatus.CANCELED)
 				{
-					dgv_Video.Invoke2(new Action(() => dgv_Video.LinkedControls.Add(linkedControl)));
+					dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Add(linkedControl)));
 					AddControlInGridRow(linkedControl);
 				
 					bool converted = false;
@@ -214,13 +214,13 @@ namespace App
 			try
 			{
 				var converter = (VideoConverter2)d;
-				if (converter.VideoDetails.Status == VideoInfo.VideoInfoStatus.Cancel)
+				if (converter.VideoDetails.Status == VideoInfo.VideoInfoStatus.CANCELED)
 				{
 					converter.Abort();
 				}
 				int i = (int)(e.Processed.TotalMilliseconds * 100 / e.TotalDuration.TotalMilliseconds);
-				converter.ProgreessControl.Invoke2(() => converter.ProgreessControl.Value = i);
-				dgv_Video.Invoke2(new Action(() => dgv_Video.Refresh()));
+				converter.ProgreessControl.InvokeIfRequired(() => converter.ProgreessControl.Value = i);
+				dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Refresh()));
 				
 			}
 			catch (Exception ex)
@@ -237,21 +237,21 @@ namespace App
 				{
 					lock (_lock)
 					{
-						if (vItem.Status == VideoInfo.VideoInfoStatus.Cancel)
+						if (vItem.Status == VideoInfo.VideoInfoStatus.CANCELED)
 							return;
 						int maxDomainDownload = this._domainDownloads[vItem.Extension.UID];
 						if (_downloadCount < AppSettings.Default.MaxDowloads && maxDomainDownload < AppSettings.Default.MaxDomainDownloads)
 						{
 							_downloadCount++;
 							this._domainDownloads[vItem.Extension.UID] = this._domainDownloads[vItem.Extension.UID] + 1;
-							vItem.Status = VideoInfo.VideoInfoStatus.Download;
+							vItem.Status = VideoInfo.VideoInfoStatus.DOWNLOADING;
 							break;
 						}
 					}
 
 					await Task.Delay(1000);
 				}
-				if (vItem.Status != VideoInfo.VideoInfoStatus.Cancel)
+				if (vItem.Status != VideoInfo.VideoInfoStatus.CANCELED)
 				{
 					AddControlInGridRow(linkedControl);
 					
@@ -279,10 +279,18 @@ namespace App
 			}
 		}
 		
+		/// <summary>The video's title as a file name: without line breaks and the characters a file name can't hold.</summary>
+		static string removecr(string name)
+		{
+			foreach (char c in Path.GetInvalidFileNameChars())
+				name = name.Replace(c.ToString(), string.Empty);
+			return name.Replace("\r", string.Empty).Replace("\n", string.Empty);
+		}
+		
 		void AddControlInGridRow(LinkedControlValue linkedControl)
 		{
-			dgv_Video.Invoke2(new Action(() => dgv_Video.LinkedControls.Add(linkedControl)));
-			dgv_Video.Invoke2(new Action(() =>
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Add(linkedControl)));
+			dgv_Video.InvokeIfRequired(new Action(() =>
 			{
 				MethodInfo invalidateEx = typeof(Control).GetMethod("InvalidateEx", BindingFlags.NonPublic | BindingFlags.Instance);
 				invalidateEx.Invoke(dgv_Video, new object[] { EventArgs.Empty });
@@ -290,36 +298,36 @@ namespace App
 		}
 		void VideoInfo_Finsh(LinkedControlValue linkedControl, VideoInfo v, String text)
 		{
-			dgv_Video.Invoke2(new Action(() => dgv_Video.LinkedControls.Remove(linkedControl)));
-			if (v.Status == VideoInfo.VideoInfoStatus.Cancel)
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Remove(linkedControl)));
+			if (v.Status == VideoInfo.VideoInfoStatus.CANCELED)
 				return;
 			var cell3 = new Cell(text);
-			dgv_Video.Invoke2(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = cell3));
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = cell3));
 			var cell4View2 = new SourceGrid.Cells.Views.Cell();
 			cell4View2.BackColor = Color.Green;
-			dgv_Video.Invoke2(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = cell4View2));
-			dgv_Video.Invoke2(new Action(() => dgv_Video.Refresh()));
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = cell4View2));
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Refresh()));
 			lock (_lock)
 			{
-				v.Status = VideoInfo.VideoInfoStatus.Completed;
+				v.Status = VideoInfo.VideoInfoStatus.FINISHED;
 			}
 		}
 		void VideoInfo_Error(LinkedControlValue linkedControl, VideoInfo v, Exception s)
 		{
-			dgv_Video.Invoke2(new Action(() => dgv_Video.LinkedControls.Remove(linkedControl)));
-			if (v.Status == VideoInfo.VideoInfoStatus.Cancel)
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Remove(linkedControl)));
+			if (v.Status == VideoInfo.VideoInfoStatus.CANCELED)
 				return;
 			Program.Log.Error(s);
 			var cell3 = new Cell("Eroor");
-			dgv_Video.Invoke2(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = cell3));
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = cell3));
 			var cell4View2 = new SourceGrid.Cells.Views.Cell();
 			cell4View2.BackColor = Color.Black;
 			cell4View2.ForeColor = Color.White;
-			dgv_Video.Invoke2(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = cell4View2));
-			dgv_Video.Invoke2(new Action(() => dgv_Video.Refresh()));
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = cell4View2));
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Refresh()));
 			lock (_lock)
 			{
-				v.Status = VideoInfo.VideoInfoStatus.Error;
+				v.Status = VideoInfo.VideoInfoStatus.FAILED;
 			}
 		}
 		void DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
@@ -327,11 +335,11 @@ namespace App
 			try
 			{
 				var downloader = (VideoWebClient)sender;
-				if (downloader.Video.Status == VideoInfo.VideoInfoStatus.Cancel)
+				if (downloader.Video.Status == VideoInfo.VideoInfoStatus.CANCELED)
 				{
 					downloader.CancelAsync();
 				}
-				downloader.ProgreessControl.Invoke2(() => downloader.ProgreessControl.Value = e.ProgressPercentage);
+				downloader.ProgreessControl.InvokeIfRequired(() => downloader.ProgreessControl.Value = e.ProgressPercentage);
 				
 			}
 			catch (Exception ex)
@@ -353,7 +361,7 @@ namespace App
 				for (int i = 0; i < dgv_Video.RowsCount; i++)
 				{
 					VideoInfo v = (VideoInfo)dgv_Video[i, 0].Value;
-					if (v.Status == VideoInfo.VideoInfoStatus.Error || v.Status == VideoInfo.VideoInfoStatus.Completed)
+					if (v.Status == VideoInfo.VideoInfoStatus.FAILED || v.Status == VideoInfo.VideoInfoStatus.FINISHED)
 						
 					{
 						dgv_Video.Rows.HideRow(i);
@@ -371,9 +379,9 @@ namespace App
 					if (dgv_Video.Selection.IsSelectedRow(i))
 					{
 						VideoInfo v = (VideoInfo)dgv_Video[i, 0].Value;
-						if (v.Status == VideoInfo.VideoInfoStatus.Waiting || v.Status == VideoInfo.VideoInfoStatus.WaitingConv || v.Status == VideoInfo.VideoInfoStatus.Conv || v.Status == VideoInfo.VideoInfoStatus.Download)
+						if (v.Status == VideoInfo.VideoInfoStatus.QUED || v.Status == VideoInfo.VideoInfoStatus.QUED_4_CONVERT || v.Status == VideoInfo.VideoInfoStatus.CONVERTING || v.Status == VideoInfo.VideoInfoStatus.DOWNLOADING)
 						{
-							v.Status = VideoInfo.VideoInfoStatus.Cancel;
+							v.Status = VideoInfo.VideoInfoStatus.CANCELED;
 							dgv_Video.Rows.HideRow(i);
 						}
 					}

@@ -10,6 +10,7 @@ VIDEOS += [
     {'id': 'Fx7kQ2mRiv0', 'title': 'Red Fox Wildlife Film', 'description': 'A fox drinks at dawn.'},
     {'id': 'Ow1tL9sNgt4', 'title': 'Snowy Owl at Night', 'description': 'An owl hunts in the snow.'},
     {'id': 'Bb4rS6dFst8', 'title': 'Brown Bear Wildlife Film', 'description': 'A bear looks for berries.'},
+    {'id': 'Hs5pHdOnly2', 'title': 'Harbour Seals in HD', 'description': 'Seals rest on rocks.', 'streams': ['Quality720P']},
 ]
 PLAYLISTS = {'PLwild01': ['Fx7kQ2mRiv0', 'Ow1tL9sNgt4', 'Bb4rS6dFst8']}
 STREAMS = ['Quality144P', 'Quality360P', 'Quality720P']
@@ -51,8 +52,8 @@ def www(req):
         if not v:
             return reply('status=fail&errorcode=100&reason=' + urllib.parse.quote_plus('This video does not exist.'), 'text/plain')
         streams = ','.join(urllib.parse.urlencode({'quality': q, 'url': 'https://www.youtube.com/media/%s/%s.mp4' % (v['id'], q)})
-                           for q in STREAMS)
+                           for q in v.get('streams', STREAMS))
         return reply(urllib.parse.urlencode({'status': 'ok', 'url_encoded_fmt_stream_map': streams}), 'text/plain')
     parts = req.path.strip('/').split('/')
-    if len(parts) == 3 and parts[0] == 'media' and video(parts[1]) and parts[2] in [q + '.mp4' for q in STREAMS]:
+    if len(parts) == 3 and parts[0] == 'media' and video(parts[1]) and parts[2] in [q + '.mp4' for q in video(parts[1]).get('streams', STREAMS)]:
         return media('youtube-%s-%s' % (parts[1], parts[2][:-4]), 'mp4')
