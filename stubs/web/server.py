@@ -95,7 +95,7 @@ def _make_ca():
     ca = os.path.join(STATE, 'ca.pem')
     if not os.path.exists(ca):
         subprocess.run(['openssl', 'req', '-x509', '-newkey', 'rsa:2048', '-nodes', '-days', '3650',
-                        '-subj', '/CN=stubs-web CA', '-keyout', os.path.join(STATE, 'ca.key'),
+                        '-subj', '/CN=stubs-web CA ' + os.urandom(4).hex(), '-keyout', os.path.join(STATE, 'ca.key'),
                         '-out', ca], check=True, capture_output=True)
     key = os.path.join(STATE, 'host.key')
     if not os.path.exists(key):
