@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using SVD.Extensions;
 using Xunit;
+using static Tests.StubWeb;
 
 namespace Tests
 {
@@ -11,18 +12,6 @@ namespace Tests
     [Collection("web")]
     public class Sites5aTests
     {
-        private static VideoInfo Page(string uid, string url)
-        {
-            return StubWeb.Extension(uid).GetVideo(new Uri(url)).Single();
-        }
-
-        /// <summary>Lets the item's own extension resolve it, as the download queue does, and downloads it.</summary>
-        private static async Task<byte[]> Fetch(VideoInfo vi)
-        {
-            await vi.Extension.GetVideo(vi);
-            return StubWeb.Download(vi.VideoUrl);
-        }
-
         [Theory]
         [InlineData("Bofunk", "http://www.bofunk.com/video/20417/skateboarding_goat.html", "Skateboarding Goat", "A goat rides a skateboard & falls off", "bofunk-20417", "flv")]
         [InlineData("Bofunk", "https://bofunk.com/video/20533/office_chair_jousting.html", "Office Chair Jousting", "Two clerks joust on office chairs", "bofunk-20533", "flv")]

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using SVD.Extensions;
 using Xunit;
+using static Tests.StubWeb;
 
 namespace Tests
 {
@@ -11,18 +12,6 @@ namespace Tests
     [Collection("web")]
     public class Sites5bTests
     {
-        private static VideoInfo Page(string uid, string url)
-        {
-            return StubWeb.Extension(uid).GetVideo(new Uri(url)).Single();
-        }
-
-        /// <summary>Lets the item's own extension resolve it, as the download queue does, and downloads it.</summary>
-        private static async Task<byte[]> Fetch(VideoInfo vi)
-        {
-            await vi.Extension.GetVideo(vi);
-            return StubWeb.Download(vi.VideoUrl);
-        }
-
         [Theory]
         [InlineData("TeacherTube", "http://www.teachertube.com/video/photosynthesis-for-beginners-301245", "Photosynthesis for Beginners", "How plants make sugar from light.", "teachertube-301245", "mp4")]
         [InlineData("ClipChef", "http://www.clipchef.com/video/7801/chocolate-lava-cake/", "Chocolate Lava Cake", "A molten centre in twenty minutes.", "clipchef-7801", "flv")]

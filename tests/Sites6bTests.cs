@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using SVD.Extensions;
 using Xunit;
+using static Tests.StubWeb;
 
 namespace Tests
 {
@@ -12,16 +13,9 @@ namespace Tests
     [Collection("web")]
     public class Sites6bTests
     {
-        private static VideoInfo Page(string uid, string url)
-        {
-            return StubWeb.Extension(uid).GetVideo(new Uri(url)).Single();
-        }
-
         private static void AssertMedia(VideoInfo vi, string name, string ext)
         {
-            vi.Extension.GetVideo(vi).Wait();
-            byte[] got = StubWeb.Download(vi.VideoUrl);
-            Assert.Equal(StubWeb.Media(name, ext), got);
+            Assert.Equal(StubWeb.Media(name, ext), StubWeb.Fetch(vi).Result);
         }
 
         [Theory]

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using SVD.Extensions;
 using Xunit;
 
@@ -42,6 +43,19 @@ namespace Tests
             if (manager == null)
                 manager = new ExtensionManager();
             return manager.Extensions.Single(e => e.UID == uid);
+        }
+
+        /// <summary>The one video that the extension with this UID finds on a page.</summary>
+        public static VideoInfo Page(string uid, string url)
+        {
+            return Extension(uid).GetVideo(new Uri(url)).Single();
+        }
+
+        /// <summary>Lets the item's own extension resolve it, as the download queue does, and downloads it.</summary>
+        public static async Task<byte[]> Fetch(VideoInfo vi)
+        {
+            await vi.Extension.GetVideo(vi);
+            return Download(vi.VideoUrl);
         }
 
         public static byte[] Download(string url)
