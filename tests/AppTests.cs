@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     [CollectionDefinition("forms", DisableParallelization = true)]
-    public class FormsCollection { }
+    public class FormsCollection : ICollectionFixture<StubWeb> { }
 
     /// <summary>
     /// The program's start through its own forms: the trial gate of Program.Main, the main window and
@@ -22,7 +22,7 @@ namespace Tests
         /// Runs run() (which shows forms) while a timer on its message loop calls tick(); after 30 s
         /// it closes every open form, so a form that never reaches the awaited state fails the test.
         /// </summary>
-        static void Drive(Action run, Action tick)
+        internal static void Drive(Action run, Action tick)
         {
             DateTime deadline = DateTime.Now.AddSeconds(30);
             using (var timer = new System.Windows.Forms.Timer { Interval = 200 })

@@ -209,6 +209,7 @@ namespace App
                 }
             }
             ControlExtensions.InvokeIfRequired(this.videoGrid, new Action(() => this.videoGrid.Redim(0,2)));
+            this.sessionVideos.Clear();
             ControlExtensions.InvokeIfRequired(this.statusStrip, new Action(() => this.statusLabel.Text = "Ready"));
             ControlExtensions.InvokeIfRequired(this.urlSearchButton, new Action(() => this.urlSearchButton.Enabled = true));
             ControlExtensions.InvokeIfRequired(this.searchButton, new Action(() => this.searchButton.Enabled = true));

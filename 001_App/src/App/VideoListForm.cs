@@ -290,11 +290,7 @@ namespace App
 		void AddControlInGridRow(LinkedControlValue linkedControl)
 		{
 			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Add(linkedControl)));
-			dgv_Video.InvokeIfRequired(new Action(() =>
-			{
-				MethodInfo invalidateEx = typeof(Control).GetMethod("InvalidateEx", BindingFlags.NonPublic | BindingFlags.Instance);
-				invalidateEx.Invoke(dgv_Video, new object[] { EventArgs.Empty });
-			}));
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Invalidate()));
 		}
 		void VideoInfo_Finsh(LinkedControlValue linkedControl, VideoInfo v, String text)
 		{
