@@ -15,7 +15,8 @@ namespace Tests
     {
         private static void AssertMedia(VideoInfo vi, string name, string ext)
         {
-            Assert.Equal(StubWeb.Media(name, ext), StubWeb.Fetch(vi).Result);
+            byte[] got = StubWeb.Fetch(vi).Result;
+            Assert.Equal(StubWeb.Media(name, ext), got);
         }
 
         [Theory]
