@@ -57,6 +57,11 @@ def matching(catalogue, query):
     return [v for v in catalogue if all(w in v['title'].lower() for w in words)]
 
 
+def by_id(videos, vid):
+    """The video of this id in a catalogue, or None."""
+    return next((v for v in videos if v['id'] == vid), None)
+
+
 def media_path(name, ext):
     """A small real video made with ffmpeg on first use; name tells the videos apart."""
     path = os.path.join(STATE, 'media', '%s.%s' % (name, ext))

@@ -1,7 +1,7 @@
 """Stand-in for Blip (blip.tv): episode pages (data-posts-id and data-episode-title), the player
 reply that gives the mediaUrl for a posts id, the search page (episodeResults) and the media."""
 from html import escape
-from server import site, catalogue, reply, media, matching
+from server import site, catalogue, reply, media, matching, by_id
 
 VIDEOS = catalogue('blip')
 VIDEOS += [
@@ -16,7 +16,7 @@ def page_path(v):
 
 
 def find(id):
-    return next((v for v in VIDEOS if v['id'] == id), None)
+    return by_id(VIDEOS, id)
 
 
 @site('blip.tv', 'www.blip.tv')

@@ -3,7 +3,7 @@ carry the videoID or embed a YouTube player, the moogaloop JSON of a video (mp4 
 two qualities each, or the externalId of a YouTube video), the tag search page and the media."""
 import json, urllib.parse
 from html import escape
-from server import site, catalogue, reply, json_reply, media, matching
+from server import site, catalogue, reply, json_reply, media, matching, by_id
 
 VIDEOS = catalogue('collegehumor')
 VIDEOS += [
@@ -20,7 +20,7 @@ def path(v, kind):
 
 
 def video(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 @site('collegehumor.com', 'www.collegehumor.com')

@@ -2,7 +2,7 @@
 pages with their player config ("sequence="), the embed pages with their streams ("var info = ")
 and the media file they name."""
 import json, re, urllib.parse
-from server import site, catalogue, reply, json_reply, media, matching
+from server import site, catalogue, reply, json_reply, media, matching, by_id
 
 VIDEOS = catalogue('dailymotion')
 VIDEOS += [
@@ -16,7 +16,7 @@ STREAMS = ['stream_h264_hd1080_url', 'stream_h264_hd_url', 'stream_h264_hq_url',
 
 
 def video(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 def listing(videos, limit=None):

@@ -2,7 +2,7 @@
 is blank for the site's own videos, or names a YouTube video), the media player XML (file: the
 media URL), the search page and the media."""
 from html import escape
-from server import site, catalogue, reply, xml_reply, media, matching
+from server import site, catalogue, reply, xml_reply, media, matching, by_id
 
 VIDEOS = catalogue('godtube')
 VIDEOS += [
@@ -19,7 +19,7 @@ def watch_url(v):
 
 
 def video(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 @site('godtube.com', 'www.godtube.com')

@@ -5,7 +5,7 @@ iframe), which the extension hands to that site's extension, so such videos are 
 site's catalogue; the embed pages with the JSON playlist (SD then HD file); the search page (result
 links right after a </p>); and the media files."""
 import html, re
-from server import site, catalogue, reply, media, matching
+from server import site, catalogue, reply, media, matching, by_id
 
 VIDEOS = catalogue('grindtv')
 VIDEOS += [
@@ -26,7 +26,7 @@ for _v in VIDEOS:
 
 
 def find(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 @site('grindtv.com', 'www.grindtv.com')

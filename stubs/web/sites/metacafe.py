@@ -4,7 +4,7 @@ names the MP4 and highDefinitionMP4 files, or a YouTube embed that the extension
 YouTube extension (so that video is added to YouTube's catalogue); the topic search page (the
 Catalog1-Submitter{id}/{slug}/ markers); and the media files."""
 import json, re, urllib.parse
-from server import site, catalogue, reply, media, matching
+from server import site, catalogue, reply, media, matching, by_id
 
 VIDEOS = catalogue('metacafe')
 VIDEOS += [
@@ -21,7 +21,7 @@ for _v in VIDEOS:
 
 
 def find(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 @site('metacafe.com', 'www.metacafe.com')

@@ -3,7 +3,7 @@ tags, the videoID script variable), the embed page whose player names the media 
 page and the .flv media."""
 from html import escape
 from urllib.parse import unquote
-from server import site, catalogue, reply, media, matching
+from server import site, catalogue, reply, media, matching, by_id
 
 VIDEOS = catalogue('stupidvideos')
 VIDEOS += [
@@ -18,7 +18,7 @@ def page_path(v):
 
 
 def find(id):
-    return next((v for v in VIDEOS if v['id'] == id), None)
+    return by_id(VIDEOS, id)
 
 
 @site('stupidvideos.com', 'www.stupidvideos.com')

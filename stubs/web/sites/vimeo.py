@@ -1,6 +1,6 @@
 """Stand-in for Vimeo: the REST API (vimeo.com/api/rest/v2: videos.getInfo, videos.search) that the
 Vimeo.API replacement asks, player.vimeo.com's config of a video, and the media file it names."""
-from server import site, catalogue, json_reply, media, matching
+from server import site, catalogue, json_reply, media, matching, by_id
 
 VIDEOS = catalogue('vimeo')
 VIDEOS += [
@@ -11,7 +11,7 @@ VIDEOS += [
 
 
 def video(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 def api_video(v):

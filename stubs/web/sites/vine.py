@@ -1,7 +1,7 @@
 """Stand-in for Vine: the vine.co post pages (postIdStr), api.vineapp.com's timelines of a post and
 of a tag, and the media file a post names. A post has only a caption: its title and description."""
 import re, urllib.parse
-from server import site, catalogue, reply, json_reply, media, matching
+from server import site, catalogue, reply, json_reply, media, matching, by_id
 
 VIDEOS = catalogue('vine')
 VIDEOS += [
@@ -12,7 +12,7 @@ VIDEOS += [
 
 
 def video(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 def timeline(videos):

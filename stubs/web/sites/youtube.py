@@ -3,7 +3,7 @@ a search) and www.youtube.com's get_video_info stream list that YouTubeGetter re
 streams' media files."""
 import urllib.parse
 from xml.sax.saxutils import escape, quoteattr
-from server import site, catalogue, reply, xml_reply, media, matching
+from server import site, catalogue, reply, xml_reply, media, matching, by_id
 
 VIDEOS = catalogue('youtube')
 VIDEOS += [
@@ -18,7 +18,7 @@ NS = 'xmlns="http://www.w3.org/2005/Atom" xmlns:media="http://search.yahoo.com/m
 
 
 def video(vid):
-    return next((v for v in VIDEOS if v['id'] == vid), None)
+    return by_id(VIDEOS, vid)
 
 
 def entry(v, ns=''):
