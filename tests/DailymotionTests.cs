@@ -15,8 +15,7 @@ namespace Tests
             var vi = dm.GetVideo(new Uri("http://www.dailymotion.com/video/x1kayak_kayak-race")).Single();
             // The extension gives the title as the description too.
             Assert.Equal(("Kayak Race Highlights", "Kayak Race Highlights", "x1kayak"), (vi.Name, vi.Description, vi.id));
-            await dm.GetVideo(vi);
-            byte[] data = StubWeb.Download(vi.VideoUrl);
+            byte[] data = await StubWeb.Fetch(vi);
             Assert.Equal(StubWeb.Media("dailymotion-x1kayak", "mp4"), data);
         }
 

@@ -13,7 +13,7 @@ namespace Tests
         /// <summary>The one video that the extension gives for a page URL, checked against the catalogue.</summary>
         public static VideoInfo Page(string uid, string url, string owner, string title, string description)
         {
-            VideoInfo vi = StubWeb.Extension(uid).GetVideo(new Uri(url)).Single();
+            VideoInfo vi = StubWeb.Page(uid, url);
             Assert.Equal(owner, vi.Extension.UID);
             Assert.Equal(title, vi.Name);
             Assert.Equal(description, vi.Description);
@@ -24,8 +24,7 @@ namespace Tests
         /// and checks that the address gives the stand-in's media file.</summary>
         public static async Task Media(VideoInfo vi, string name, string ext)
         {
-            await vi.Extension.GetVideo(vi);
-            byte[] got = StubWeb.Download(vi.VideoUrl);
+            byte[] got = await StubWeb.Fetch(vi);
             Assert.Equal(StubWeb.Media(name, ext), got);
         }
 
@@ -53,7 +52,7 @@ namespace Tests
         [InlineData(VideoQuality.QualityHigh, "hd")]
         public async Task GetVideoPicksTheEncodingOfTheQuality(VideoQuality quality, string encoding)
         {
-            VideoInfo vi = StubWeb.Extension("Mpora").GetVideo(new Uri("http://mpora.com/videos/AAbigwave001")).Single();
+            VideoInfo vi = StubWeb.Page("Mpora", "http://mpora.com/videos/AAbigwave001");
             vi.Extension.Quality = quality;
             await Sites6a.Media(vi, "mpora-AAbigwave001-" + encoding, "mp4");
         }

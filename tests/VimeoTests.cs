@@ -14,8 +14,7 @@ namespace Tests
             var vimeo = StubWeb.Extension("Vimeo");
             var vi = vimeo.GetVideo(new Uri("https://vimeo.com/20110102")).Single();
             Assert.Equal(("City Lights Timelapse", "A city from dusk to night.", "20110102"), (vi.Name, vi.Description, vi.id));
-            await vimeo.GetVideo(vi);
-            byte[] data = StubWeb.Download(vi.VideoUrl);
+            byte[] data = await StubWeb.Fetch(vi);
             Assert.Equal(StubWeb.Media("vimeo-20110102", "mp4"), data);
         }
 

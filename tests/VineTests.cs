@@ -15,8 +15,7 @@ namespace Tests
             var vi = vine.GetVideo(new Uri("https://vine.co/v/bPar9Sng4rT")).Single();
             // A post has only a caption, which the extension gives as name and description.
             Assert.Equal(("Parrot Singing Along", "Parrot Singing Along"), (vi.Name, vi.Description));
-            await vine.GetVideo(vi);
-            byte[] data = StubWeb.Download(vi.VideoUrl);
+            byte[] data = await StubWeb.Fetch(vi);
             Assert.Equal(StubWeb.Media("vine-bPar9Sng4rT", "mp4"), data);
         }
 

@@ -16,8 +16,7 @@ namespace Tests
             var yt = StubWeb.Extension("YouTube");
             var vi = yt.GetVideo(new Uri("https://www.youtube.com/watch?v=Fx7kQ2mRiv0")).Single();
             Assert.Equal(("Red Fox Wildlife Film", "A fox drinks at dawn.", "Fx7kQ2mRiv0"), (vi.Name, vi.Description, vi.id));
-            await yt.GetVideo(vi);
-            byte[] data = StubWeb.Download(vi.VideoUrl);
+            byte[] data = await StubWeb.Fetch(vi);
             Assert.Equal(StubWeb.Media("youtube-Fx7kQ2mRiv0-" + yt.Quality, "mp4"), data);
         }
 
