@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using App;
 using App.Properties;
@@ -26,6 +27,16 @@ namespace Tests
     public class JobsTests
     {
         const string Kayak = "http://www.dailymotion.com/video/x1kayak", Surf = "http://www.dailymotion.com/video/x3surf";
+
+        /// <summary>
+        /// Video Search blocks a pool thread for each extension's search. The pool of the test
+        /// process starts with as few threads as there are cores and adds more only slowly, so
+        /// without this a search of all extensions can outlast the forms' 30 s limit.
+        /// </summary>
+        static JobsTests()
+        {
+            ThreadPool.SetMinThreads(64, 64);
+        }
 
         static T Get<T>(object o, string field)
         {
