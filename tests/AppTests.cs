@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using App;
 using App.Properties;
@@ -148,6 +149,39 @@ namespace Tests
                 account.UserName = oldUser;
                 account.Enabled = oldEnabled;
                 Program.Config.Save();
+            }
+        }
+
+        /// <summary>Fills the password dialog's three boxes and clicks its OK.</summary>
+        static void ChangePassword(string oldPassword, string newPassword)
+        {
+            using (var dialog = new PasswordDialog())
+            {
+                string[] texts = { oldPassword, newPassword, newPassword };
+                string[] boxes = { "oldPasswordTextBox", "newPasswordTextBox", "confirmTextBox" };
+                for (int i = 0; i < boxes.Length; i++)
+                    ((TextBox)typeof(PasswordDialog).GetField(boxes[i], BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = texts[i];
+                typeof(PasswordDialog).GetMethod("OkButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+            }
+        }
+
+        [Fact]
+        public void PasswordDialogSavesOnlyAHashThatTheNextChangeAccepts()
+        {
+            string old = AppSettings.Default.Pass;
+            try
+            {
+                AppSettings.Default.Pass = "";
+                ChangePassword("", "secret");
+                string saved = new AppSettings().Pass;
+                Assert.DoesNotContain("secret", saved);
+                ChangePassword("secret", "other");
+                Assert.NotEqual(saved, new AppSettings().Pass);
+            }
+            finally
+            {
+                AppSettings.Default.Pass = old;
+                AppSettings.Default.Save();
             }
         }
     }

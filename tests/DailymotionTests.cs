@@ -27,6 +27,7 @@ namespace Tests
                 dm.GetVideo(new Uri("http://www.dailymotion.com/playlist/x4sport_stub_outdoor/1")).Select(v => v.id));
             Assert.Equal(new[] { "Kayak Race Highlights", "Surf Race Highlights" }, dm.Search("race highlights", 10).Select(v => v.Name));
             Assert.Single(dm.Search("race highlights", 1));
+            Assert.Equal(new[] { "Surf & Turf Cookout" }, dm.Search("surf & turf", 10).Select(v => v.Name));
         }
     }
 }

@@ -34,6 +34,7 @@ namespace Tests
         [InlineData("CollegeHumor", "http://www.collegehumor.com/video/6912345", VideoQuality.QualityMedium, "collegehumor-6912345-low", "mp4")]
         [InlineData("CollegeHumor", "http://www.collegehumor.com/video/6912345", VideoQuality.QualityLow, "collegehumor-6912345-high", "webm")]
         [InlineData("LiveLeak", "http://www.liveleak.com/view?i=a3f_1402051", VideoQuality.QualityLow, "liveleak-a3f_1402051_h264_270p", "mp4")]
+        [InlineData("LiveLeak", "http://www.liveleak.com/view?i=a3f_1402051", VideoQuality.QualityHigh, "liveleak-a3f_1402051_h264_720p", "mp4")]
         public async Task QualityPicksTheFile(string uid, string url, VideoQuality quality, string media, string ext)
         {
             IExtensionContract site = StubWeb.Extension(uid);
@@ -69,7 +70,9 @@ namespace Tests
         [InlineData("CollegeHumor", "notes", "Professor Loses His Notes")]
         [InlineData("LiveLeak", "harbour", "Storm Hits Harbour|Harbour Seal Rescue")]
         [InlineData("GodTube", "choir", "Amazing Grace Choir|Youth Choir Christmas")]
-        [InlineData("DailyHaHa", "cat", "Cat Plays Piano|Cat Meets Mirror")]
+        // DailyHaHa's result page also links its pictures page, which holds no video.
+        [InlineData("DailyHaHa", "cat", "Cat Plays Piano|Cat Meets Mirror|Cat & Mouse Chase")]
+        [InlineData("DailyHaHa", "cat & mouse", "Cat & Mouse Chase")]
         [InlineData("Videojug", "swim butterfly", "How To Swim Butterfly")]
         public void SearchGivesTheMatchingVideos(string uid, string query, string titles)
         {

@@ -78,6 +78,8 @@ namespace Tests
         [Theory]
         [InlineData("http://www.hypeangel.com/video/HaKite00001", "HaKite00001", "Kite Surfing Jump Record", "A kiter clears twenty metres over the reef.")]
         [InlineData("http://hypeangel.com/video/HaBase00002", "HaBase00002", "Base Jump from the Eiger", "Wingsuit flight down the north face.")]
+        // An embed address without a query string.
+        [InlineData("http://www.hypeangel.com/video/HaSurf00003", "HaSurf00003", "Surfing the Nazare Wave", "A tow-in ride on the biggest wave.")]
         public async Task PageGivesTheEmbeddedYouTubeVideo(string url, string id, string title, string description)
         {
             VideoInfo vi = Sites6a.Page("HypeAngel", url, "YouTube", title, description);

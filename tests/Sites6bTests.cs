@@ -43,6 +43,8 @@ namespace Tests
         [InlineData("ThatsHow", "http://thatshow.com/video/1202/paint-a-fence.html", "thatshow-1202", "flv")]
         [InlineData("Blip", "http://blip.tv/show/space-pirates-episode-two-6543211", "blip-6543211", "mp4")]
         [InlineData("FunnyOrDie", "http://www.funnyordie.com/videos/def456/office-prank-gone-wrong", "funnyordie-def456", "mp4")]
+        // A page with one source tag.
+        [InlineData("FunnyOrDie", "http://www.funnyordie.com/videos/jkl012/short-mime-skit", "funnyordie-jkl012", "mp4")]
         [InlineData("EpicTV", "http://www.epictv.com/videos/ski-powder-day", "epictv-ski-powder-day", "mp4")]
         [InlineData("StupidVideos", "http://stupidvideos.com/video/animals/4102/Skateboard_Fail", "stupidvideos-4102", "flv")]
         [InlineData("TED", "http://www.ted.com/talks/school_creativity", "ted-school_creativity", "mp4")]
@@ -97,6 +99,15 @@ namespace Tests
             var found = StubWeb.Extension(uid).Search(query, count).ToList();
             Assert.Equal(titles.Split('|'), found.Select(v => v.Name));
             Assert.All(found, v => Assert.Equal(uid, v.Extension.UID));
+        }
+
+        // Their result pages hold no result list when nothing matches.
+        [Theory]
+        [InlineData("IGN")]
+        [InlineData("Blip")]
+        public void SearchWithoutHitsGivesNothing(string uid)
+        {
+            Assert.Empty(StubWeb.Extension(uid).Search("no such video", 10));
         }
 
         [Fact]

@@ -137,6 +137,7 @@ public partial class KeyListForm : Form
             xmlElement.SetAttribute("Name", listViewItem.Text);
             xmlElement.SetAttribute("Url", listViewItem.SubItems[1].Text);
             xmlElement.SetAttribute("AppID", Convert.ToString(listViewItem.Tag));
+            xmlElement.SetAttribute("Size", listViewItem.SubItems[2].Text.Length > 0 ? AppHelpers.ToUnixTime(Convert.ToDateTime(listViewItem.SubItems[2].Text).ToUniversalTime()).ToString() : "0");
             xmlElement.SetAttribute("DateIns", listViewItem.SubItems[3].Text);
             xmlElement.SetAttribute("DateRet", listViewItem.SubItems[4].Text);
             xmlElement.SetAttribute("Info", listViewItem.SubItems[5].Text);
@@ -217,6 +218,8 @@ public partial class KeyListForm : Form
       return;
     foreach (ListViewItem listViewItem in this.listView.SelectedItems)
     {
+      if (this.IsValidItem(listViewItem))
+        continue;
       ApiWebClient client = new ApiWebClient();
       client.RemoveKeyResponse += new StatusHandler(this.OnRemoveKeyResponse);
       client.SendRemoveKeyRequest(listViewItem, true);
@@ -286,7 +289,7 @@ public partial class KeyListForm : Form
   {
     if (this.InvokeRequired)
     {
-      this.Invoke(new StatusHandler(this.OnActivateKeyResponse), sender, e);
+      this.Invoke(new StatusHandler(this.OnAddKeyResponse), sender, e);
     }
     else
     {
@@ -309,7 +312,7 @@ public partial class KeyListForm : Form
   {
     if (this.InvokeRequired)
     {
-      this.Invoke(new StatusHandler(this.OnActivateKeyResponse), sender, e);
+      this.Invoke(new StatusHandler(this.OnDeactivateKeyResponse), sender, e);
     }
     else
     {
@@ -336,7 +339,7 @@ public partial class KeyListForm : Form
   {
     if (this.InvokeRequired)
     {
-      this.Invoke(new StatusHandler(this.OnActivateKeyResponse), sender, e);
+      this.Invoke(new StatusHandler(this.OnListKeysResponse), sender, e);
     }
     else
     {
@@ -386,7 +389,7 @@ public partial class KeyListForm : Form
   {
     if (this.InvokeRequired)
     {
-      this.Invoke(new StatusHandler(this.OnActivateKeyResponse), sender, e);
+      this.Invoke(new StatusHandler(this.OnRemoveKeyResponse), sender, e);
     }
     else
     {

@@ -55,8 +55,8 @@ namespace SVD.Extensions {
         // Fills the ImportMany field with every exported IExtensionContract found in the catalog.
         container.ComposeParts(this);
       }
-      catch (Exception ex) {
-        ex.ToString();
+      catch (Exception) {
+        throw;
       }
     }
   }

@@ -94,7 +94,7 @@ namespace App
                     extension.UserName = account.UserName;
                     foreach (var video in extension.GetVideo(uri)) {
                         lock (syncRoot) {
-                            Program.Log.Info("Search URL: " + urlTextBox.Text + ". Video URL: " + video.VideoUrl);
+                            Program.Log.Info("Search URL: " + urlTextBox.Text + ". Video URL: " + video?.VideoUrl);
                         }
                         if (cancellationSource.IsCancellationRequested) {
                             break;

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Security.Cryptography;
 using System.Windows.Forms;
 
 namespace App
@@ -27,13 +28,27 @@ namespace App
             Close();
         }
 
+        /// <summary>
+        /// "salt:hash": the salt and the PBKDF2 hash of the password with it, both in Base64.
+        /// </summary>
+        private static string HashPassword( string password, string salt )
+        {
+            using( var kdf = new Rfc2898DeriveBytes( password, Convert.FromBase64String( salt ), 10000 ) )
+                return salt + ":" + Convert.ToBase64String( kdf.GetBytes( 32 ) );
+        }
+
         private void OkButton_Click( object sender, EventArgs e )
         {
-            if(oldPasswordTextBox.Text == Properties.AppSettings.Default.Pass )
+            // Pass holds the hash of the password; while it is empty, no password has been set.
+            string pass = Properties.AppSettings.Default.Pass;
+            if( pass == "" ? oldPasswordTextBox.Text == "" : HashPassword( oldPasswordTextBox.Text, pass.Split( ':' )[0] ) == pass )
             {
                 if (newPasswordTextBox.Text == confirmTextBox.Text)
                 {
-                    Properties.AppSettings.Default.Pass = confirmTextBox.Text;
+                    byte[] salt = new byte[16];
+                    using( var random = new RNGCryptoServiceProvider() )
+                        random.GetBytes( salt );
+                    Properties.AppSettings.Default.Pass = HashPassword( confirmTextBox.Text, Convert.ToBase64String( salt ) );
                     Properties.AppSettings.Default.Save();
                     Close();
                 }

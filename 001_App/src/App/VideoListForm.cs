@@ -80,7 +80,7 @@ namespace App
 		{
 			try
 			{
-				MainForm2 form = new MainForm2();
+				using (MainForm2 form = new MainForm2())
 				if (form.ShowDialog() == DialogResult.OK)
 				{
 					int num = dgv_Video.RowsCount;
@@ -177,7 +177,6 @@ namespace App
 				}
 				if (vItem.Status != VideoInfo.VideoInfoStatus.CANCELED)
 				{
-					dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Add(linkedControl)));
 					AddControlInGridRow(linkedControl);
 				
 					bool converted = false;
@@ -401,7 +400,7 @@ namespace App
 					dialog.Title = "Select files";
 					if (dialog.ShowDialog() == DialogResult.OK)
 					{
-						var f2 = new ExportOptionsForm();
+						using (var f2 = new ExportOptionsForm())
 						if (f2.ShowDialog(this) == DialogResult.OK)
 						{
 							var selVideos = new List<VideoInfo>();

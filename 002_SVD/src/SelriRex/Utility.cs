@@ -34,12 +34,12 @@ namespace SelriRex
         public static Dictionary<string, string> GetInputs(string html, string form)
         {
             // Tag names are lower-cased on load, so the lowercase "form" and "input" here match
-            // any original case. Two inputs with the same name, or two unnamed ones (both keyed by
-            // an empty string), make ToDictionary throw.
+            // any original case. Of inputs sharing a name (unnamed ones share the empty string),
+            // the first one's value is kept.
             XmlNodeList list2 = LoadXml(html).SelectNodes(string.Format("//form[normalize-space(@id)='{0}']//input|//form[normalize-space(@name)='{0}']//input", form));
             return (from XmlNode k in list2 select new { 
                 K = (k.Attributes["name"] == null) ? string.Empty : k.Attributes["name"].Value, 
-                V = (k.Attributes["value"] == null) ? string.Empty : k.Attributes["value"].Value }).ToDictionary(k => k.K, v => v.V);
+                V = (k.Attributes["value"] == null) ? string.Empty : k.Attributes["value"].Value }).GroupBy(k => k.K).ToDictionary(g => g.Key, g => g.First().V);
         }
 
         public static string GetUrlEncodedData(Dictionary<string, string> data)

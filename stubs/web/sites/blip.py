@@ -1,5 +1,6 @@
 """Stand-in for Blip (blip.tv): episode pages (data-posts-id and data-episode-title), the player
-reply that gives the mediaUrl for a posts id, the search page (episodeResults) and the media."""
+reply that gives the mediaUrl for a posts id, the search page (episodeResults; with no hits, none)
+and the media."""
 from html import escape
 from server import site, catalogue, reply, media, matching, by_id
 
@@ -28,8 +29,10 @@ def blip(req):
         return v and reply('{"mediaUrl":"http://blip.tv/media/%s.mp4"}' % v['id'],
                            'application/json')
     if req.path == '/search':
-        return reply('<html><body><a href="/">Blip</a><div id="episodeResults">%s</div></body></html>' % ''.join(
-            '<a href="%s">%s</a>' % (page_path(v), escape(v['title'])) for v in matching(VIDEOS, req.query.get('q'))))
+        links = ''.join('<a href="%s">%s</a>' % (page_path(v), escape(v['title']))
+                        for v in matching(VIDEOS, req.query.get('q')))
+        return reply('<html><body><a href="/">Blip</a>%s</body></html>'
+                     % ('<div id="episodeResults">%s</div>' % links if links else '<p>No results</p>'))
     v = find(req.path.rsplit('-', 1)[-1])
     if v:
         return reply('<html><head><meta name="description" content="%s"></head><body>'

@@ -9,6 +9,7 @@ VIDEOS += [
     {'id': 'x1kayak', 'title': 'Kayak Race Highlights', 'description': 'Kayaks on white water.'},
     {'id': 'x2climb', 'title': 'Rock Climbing Basics', 'description': 'First steps on a wall.'},
     {'id': 'x3surf', 'title': 'Surf Race Highlights', 'description': 'Standing up on a board.'},
+    {'id': 'x5turf', 'title': 'Surf & Turf Cookout', 'description': 'Grilling on the beach.'},
 ]
 PLAYLISTS = {'x4sport': ['x1kayak', 'x2climb', 'x3surf']}
 STREAMS = ['stream_h264_hd1080_url', 'stream_h264_hd_url', 'stream_h264_hq_url', 'stream_hls_url',

@@ -1,5 +1,6 @@
 """Stand-in for FunnyOrDie (www.funnyordie.com): video pages (the title element and three
-<source> tags: mobile, hd and the default file), the search page and the media."""
+<source> tags: mobile, hd and the default file, or the default file alone), the search page and the
+media."""
 from html import escape
 from server import site, catalogue, reply, media, matching
 
@@ -8,6 +9,7 @@ VIDEOS += [
     {'id': 'abc123', 'title': 'Funny Cat Sketch', 'description': 'Funny Cat Sketch'},
     {'id': 'def456', 'title': 'Office Prank Gone Wrong', 'description': 'Office Prank Gone Wrong'},
     {'id': 'ghi789', 'title': 'Funny Dog Sketch', 'description': 'Funny Dog Sketch'},
+    {'id': 'jkl012', 'title': 'Short Mime Skit', 'description': 'Short Mime Skit', 'single': True},
 ]
 
 
@@ -28,4 +30,4 @@ def funnyordie(req):
     if v:
         return reply('<html><head><title>%s</title></head><body><video>%s</video></body></html>' % (
             escape(v['title']), ''.join('<source src="http://www.funnyordie.com/media/%s.mp4" type="video/mp4">'
-                                        % (v['id'] + s) for s in ('-mobile', '-hd', ''))))
+                                        % (v['id'] + s) for s in ([''] if 'single' in v else ('-mobile', '-hd', '')))))

@@ -1,6 +1,6 @@
 """Stand-in for IGN (www.ign.com): video pages with og: meta tags (og:video is the media URL),
-the search page (each result linked three times, as the extension takes every third link) and the
-media."""
+the search page (each result linked three times, as the extension takes every third link; with no
+hits, no result list) and the media."""
 from html import escape
 from server import site, catalogue, reply, media, matching
 
@@ -23,8 +23,8 @@ def ign(req):
     if req.path == '/search':
         links = ''.join('<li>%s</li>' % ('<a href="%s">%s</a>' % (page_url(v), escape(v['title']))) * 3
                         for v in matching(VIDEOS, req.query.get('q')))
-        return reply('<html><body><a href="http://www.ign.com/videos/">Videos</a>'
-                     '<ul class="search-list">%s</ul></body></html>' % links)
+        return reply('<html><body><a href="http://www.ign.com/videos/">Videos</a>%s</body></html>'
+                     % ('<ul class="search-list">%s</ul>' % links if links else '<p>No results</p>'))
     v = next((v for v in VIDEOS if req.path.rstrip('/').endswith('/' + v['id'])), None)
     if v:
         return reply('<html><head><title>%s - IGN</title>'

@@ -1,6 +1,6 @@
 """Stand-in for TED (www.ted.com): talk pages (the title element and the player's "file"), the
-search page (each talk linked twice, as the extension takes every second link; per_page talks at
-most) and the media."""
+search page (navigation links, then each talk linked twice, as the extension takes every second
+link; per_page talks at most) and the media."""
 from html import escape
 from server import site, catalogue, reply, media, matching
 
@@ -19,7 +19,7 @@ def ted(req):
     if req.path == '/search':
         n = int(req.query.get('per_page') or 0)
         found = matching(VIDEOS, req.query.get('q'))
-        return reply('<html><body>%s</body></html>' % ''.join(
+        return reply('<html><body><a href="/about">About</a><a href="/playlists">Playlists</a>%s</body></html>' % ''.join(
             '<a href="/talks/%s"><img></a><a href="/talks/%s">%s</a>' % (v['id'], v['id'], escape(v['title']))
             for v in (found[:n] if n > 0 else found)))
     v = next((v for v in VIDEOS if req.path.rstrip('/') == '/talks/' + v['id']), None)

@@ -152,8 +152,8 @@ namespace BRAVERO.Exensions
             MatchCollection matcoll = null;
             try
             {
-                WebClient wcCollegeHumor = new WebClient();
-                strCollegeHumor = wcCollegeHumor.DownloadString(string.Format("http://www.collegehumor.com/tag/{0}/videos", query));
+                using (WebClient wcCollegeHumor = new WebClient())
+                    strCollegeHumor = wcCollegeHumor.DownloadString(string.Format("http://www.collegehumor.com/tag/{0}/videos", Uri.EscapeDataString(query)));
                 string strRegex = "(?s)(?<=" + Regex.Escape("<h3><a href=\"/post/") + ").+?(?=\")";
                 if (Regex.IsMatch(strCollegeHumor, strRegex))
                 {

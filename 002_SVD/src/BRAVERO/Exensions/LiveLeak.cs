@@ -76,16 +76,16 @@ namespace BRAVERO.Exensions
         private IEnumerable<VideoInfo> getLeak(Uri url)
         {
 
-            WebClient webClient = new WebClient();
-            string getPageData = webClient.DownloadString(url);
+            string getPageData;
+            using (WebClient webClient = new WebClient())
+                getPageData = webClient.DownloadString(url);
 
             // Lookarounds keep only the address between `file: "` and the following `",`; (?s)
             // lets a match run across line breaks, and the lazy .+? stops at the first closing
             // quote.
             string Regx = "(?s)(?<=file: \").+?(?=\",)";
             string RegxYTnew = "(?s)(?<="
-                + Regex.Escape("src=\"http://www.youtube.com/embed/") + ").+?(?="
-                + Regex.Escape("?") + ")";
+                + Regex.Escape("src=\"http://www.youtube.com/embed/") + ")[^?\"]+";
             string RegxTitle = "(?s)(?<=<title>).+?(?=</title>)";
             string RegxDescr = "(?s)(?<=description\" content=\").+?(?=\">)";
             // A direct clip takes precedence, so a page holding both a clip and a YouTube embed
@@ -111,9 +111,9 @@ namespace BRAVERO.Exensions
         {
             try
             {
-                // Every listed quality selects the 270p stream; any other value selects 720p. A
+                // The listed low qualities select the 270p stream; any other value selects 720p. A
                 // clip address lacking either marker is left as it is.
-                if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.Quality2160P || Quality == VideoQuality.Quality1080P || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.Quality2160P || Quality == VideoQuality.QualityLow || Quality == VideoQuality.Quality360P || Quality == VideoQuality.Quality480P)
+                if (Quality == VideoQuality.QualityLow || Quality == VideoQuality.Quality360P || Quality == VideoQuality.Quality480P)
                 {
                     vi.VideoUrl = vi.VideoUrl.Replace("h264_720p", "h264_270p");
                 }

@@ -30,10 +30,11 @@ namespace SVD.Exensions {
 			#region AddLog
 
 			try {
-				var webClient = new WebClient();
+				string regex1;
 				// At this point VideoUrl holds the posts id stored by Get, not a full address; the
 				// player is asked for the real media address.
-				var regex1 = webClient.DownloadString("http://blip.tv/players/standard?no_wrap=1&id=" + vi.VideoUrl);
+				using (var webClient = new WebClient())
+					regex1 = webClient.DownloadString("http://blip.tv/players/standard?no_wrap=1&id=" + vi.VideoUrl);
 
 
 				string pattern1HD = "(?s)(?<=\"mediaUrl\":\").+?(?=\")";
@@ -98,14 +99,14 @@ namespace SVD.Exensions {
 			MatchCollection matches0 = null;
 
 			try {
-				// The query is inserted without URL encoding.
-				var adress = string.Format("http://blip.tv/search?q={0}",query);
+				var adress = string.Format("http://blip.tv/search?q={0}",HttpUtility.UrlEncode(query));
 				var webClient = new WebClient();
 				webClient.Headers.Add("user-agent", "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/39.0.2171.65 Safari/537.36");
 				var urlCost = webClient.DownloadString(new Uri(adress));
 				// Keeps only the text from the first episodeResults marker onward so that links
-				// above it are not matched; with no marker, IndexOf returns -1 and Substring
-				// throws.
+				// above it are not matched; a page without the marker has no results.
+				if (urlCost.IndexOf("episodeResults") < 0)
+					yield break;
 				urlCost = urlCost.Substring(urlCost.IndexOf("episodeResults"), urlCost.Length - urlCost.IndexOf("episodeResults"));
 
 				var pattern0 = Regex.Escape("<a href=\"/");

@@ -141,8 +141,9 @@ namespace SVD.Exensions
         /// </summary>
         public VideoInfo getBreak(Uri url)
         {
-            var sw = new WebClient();
-            var pagesrc = sw.DownloadString(url);
+            string pagesrc;
+            using (var sw = new WebClient())
+                pagesrc = sw.DownloadString(url);
             // Each pattern takes the content attribute up to the first quote followed by '>', so
             // attribute order in the meta tag matters.
             var regx = @"(?s)(?<=name=""embed_video_url"" content="").+?(?="">)";
@@ -166,9 +167,9 @@ namespace SVD.Exensions
             MatchCollection mc = null;
             try
             {
-                var sw = new WebClient();
-                // The query is inserted without URL encoding.
-                var pagesrc = sw.DownloadString(string.Format("http://www.break.com/findall/?q={0}", query));
+                string pagesrc;
+                using (var sw = new WebClient())
+                    pagesrc = sw.DownloadString(string.Format("http://www.break.com/findall/?q={0}", HttpUtility.UrlEncode(query)));
                 // Captures only the path after "/video" in heading links, up to the closing quote.
                 var regx = @"(?s)(?<=" + Regex.Escape("<h1><a href=\"http://www.break.com/video") + ").+?(?=\")";
 

@@ -94,8 +94,7 @@ namespace SVD.Exensions {
 
 			try {
 				var webClient = new WebClient();
-				// The query is inserted into the search address without URL encoding.
-				var str = webClient.DownloadString(string.Format("http://www.clipchef.com/search/?search_id={0}&search_type=search_videos&submit=+", query));
+				var str = webClient.DownloadString(string.Format("http://www.clipchef.com/search/?search_id={0}&search_type=search_videos&submit=+", HttpUtility.UrlEncode(query)));
 
 
 				string pattern1HD = "(?s)(?<=" + Regex.Escape("<p class=\"video_title\"><a href=\"http://www.clipchef.com/video/") + ").+?(?=\")";

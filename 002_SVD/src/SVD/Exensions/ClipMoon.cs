@@ -157,9 +157,7 @@ namespace SVD.Exensions
         {
             WebClient DC = new WebClient();
 
-            // The query goes into the address without encoding, so spaces or & in it change the
-            // request.
-            String content = DC.DownloadString(string.Format("http://www.clipmoon.com/search_result2.php?search_id={0}&search_typ=search_videos&x=0&y=0", query));
+            String content = DC.DownloadString(string.Format("http://www.clipmoon.com/search_result2.php?search_id={0}&search_typ=search_videos&x=0&y=0", HttpUtility.UrlEncode(query)));
 
             String urlpattern2 = "(?s)(?<=" + Regex.Escape("<TD><A href=\"http://www.clipmoon.com/videos/") + ").+?(?=\")";
             

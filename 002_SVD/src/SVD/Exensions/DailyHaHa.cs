@@ -121,9 +121,7 @@ namespace SVD.Exensions
                 // site's search form fields.
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://www.dailyhaha.com/search/");
                 request.Method = "POST";
-                // The query is inserted into the form body unencoded, so '&' or '=' inside it
-                // would split into extra fields.
-                string postData = string.Format("searchwords={0}&sec=4&timepost=0&words=0&Submit=Submit", query);
+                string postData = string.Format("searchwords={0}&sec=4&timepost=0&words=0&Submit=Submit", HttpUtility.UrlEncode(query));
                 byte[] byte1 = Encoding.UTF8.GetBytes(postData);
                 request.ContentType = "application/x-www-form-urlencoded";
                 // ContentLength must equal the UTF-8 byte count, not the string length, or the
@@ -135,18 +133,17 @@ namespace SVD.Exensions
                 System.Net.WebResponse response = request.GetResponse();
                 System.Console.WriteLine(((HttpWebResponse)response).StatusDescription);
                 stream = response.GetResponseStream();
-                StreamReader sr = new StreamReader(stream);
-                string html = sr.ReadToEnd();
+                string html;
+                using (StreamReader sr = new StreamReader(stream))
+                    html = sr.ReadToEnd();
                 // Captures the path after every absolute link to the site. This includes non-video
-                // links, and Get returns null for those pages.
+                // links; Get returns null for those pages, and they are skipped below.
                 string pattern = @"(?s)(?<=" + Regex.Escape("a href=\"http://www.dailyhaha.com/") + ").+?(?=\")";
                 if (Regex.IsMatch(html, pattern))
                 {
                     matches = Regex.Matches(html, pattern);
                 }
-                // These are closed only on the success path. An exception above rethrows with the
-                // response still open.
-                sr.Close();
+                // The reader closed the response stream, also when reading failed.
                 stream.Close();
                 response.Close();
             }
@@ -159,9 +156,12 @@ namespace SVD.Exensions
                 int i = 0;
                 foreach (Match match in matches)
                 {
-                    // Fetches each result page in turn and stops once count items have been
+                    // Fetches each result page in turn and stops once count videos have been
                     // produced. If count is zero or less, all matches are used.
-                    yield return this.Get(new Uri(string.Format("http://www.dailyhaha.com/{0}", match.Value)));
+                    VideoInfo video = this.Get(new Uri(string.Format("http://www.dailyhaha.com/{0}", match.Value)));
+                    if (video == null)
+                        continue;
+                    yield return video;
                     i++;
                     if (i == count)
                     {

@@ -285,7 +285,7 @@ namespace SVD.Exensions
             {
                 string url =
                     string.Format("https://api.dailymotion.com/videos?search={0}&limit={1}",
-                        query, count);
+                        HttpUtility.UrlEncode(query), count);
                 getMotionsFromAPI(new Uri(url), motionUlrs);
 
             }

@@ -104,8 +104,8 @@ namespace SVD.Exensions
                 int count = url_match.Count - 1;
                 // Stores two addresses joined by '|' for GetVideo to choose from later: the second
                 // source tag and the last one. For example, with four source tags the value is
-                // match[1]|match[3]. This needs at least two matches.
-                return new VideoInfo(this, HttpUtility.HtmlDecode(Regex.Match(html, title_pattern).Value), "", url, HttpUtility.HtmlDecode(Regex.Match(html, desc_pattern).Value), string.Format("{0}|{1}", HttpUtility.HtmlDecode(url_match[1].Value), HttpUtility.HtmlDecode(url_match[count].Value)));
+                // match[1]|match[3]; with one source tag, both parts are that tag.
+                return new VideoInfo(this, HttpUtility.HtmlDecode(Regex.Match(html, title_pattern).Value), "", url, HttpUtility.HtmlDecode(Regex.Match(html, desc_pattern).Value), string.Format("{0}|{1}", HttpUtility.HtmlDecode(url_match[Math.Min(1, count)].Value), HttpUtility.HtmlDecode(url_match[count].Value)));
 
             }
             return null;
@@ -117,8 +117,7 @@ namespace SVD.Exensions
             try
             {
                 WebClient wc = new WebClient();
-                // The query is inserted unencoded into search_term.
-                string html = wc.DownloadString(string.Format("http://www.funnyordie.com/search/a?search_term={0}", query));
+                string html = wc.DownloadString(string.Format("http://www.funnyordie.com/search/a?search_term={0}", HttpUtility.UrlEncode(query)));
                 string pattern = @"(?s)(?<=" + Regex.Escape("<a href=\"/videos/") + ").+?(?=\")";
                 if (Regex.IsMatch(html, pattern))
                 {

@@ -183,8 +183,10 @@ namespace SVD.Exensions
             {
                 var wc = new WebClient();
                 string content = wc.DownloadString(string.Format("http://www.godtube.com/search/?q={0}", HttpUtility.UrlEncode(query)));
-                // Cutting at "searchlist" skips name links elsewhere on the page; if the marker is
-                // absent, IndexOf returns -1 and Substring throws.
+                // Cutting at "searchlist" skips name links elsewhere on the page; a page without
+                // the marker has no results.
+                if (content.IndexOf("searchlist") < 0)
+                    yield break;
                 content = content.Substring(content.IndexOf("searchlist"), content.Length - content.IndexOf("searchlist"));
                 string regex = (@"(?s)(?<=" + Regex.Escape("class=\"name\" href=\"http://www.godtube.com/watch/?v=") + @").+?(?=\"")");
                 if (Regex.IsMatch(content, regex))

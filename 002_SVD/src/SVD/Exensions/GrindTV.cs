@@ -222,9 +222,7 @@ namespace SVD.Exensions
                 MatchCollection matches = null;
                 try
                 {
-                    // The query goes into the path as given, so spaces or slashes in it change the
-                    // requested address.
-                    feed = web.DownloadString(String.Format("http://www.grindtv.com/search/{0}/", query));
+                    feed = web.DownloadString(String.Format("http://www.grindtv.com/search/{0}/", Uri.EscapeDataString(query)));
 
                     // Result links follow a closing paragraph tag and are site-relative, hence the
                     // host prefix added below.

@@ -107,12 +107,14 @@ namespace SVD.Exensions
 
         public SVD.Extensions.VideoInfo Get(Uri url)
         {
-            WebClient DC = new WebClient();
-            string content = DC.DownloadString(url);
+            string content;
+            using (WebClient DC = new WebClient())
+                content = DC.DownloadString(url);
 
            
 
-            String urlpattern = "(?s)(?<=" + Regex.Escape("//www.youtube.com/embed/") + ").+?(?=" + Regex.Escape("?") + ")";
+            // The id runs up to the query string or the end of the address.
+            String urlpattern = "(?s)(?<=" + Regex.Escape("//www.youtube.com/embed/") + ")[^?\"]+";
 
             if (Regex.IsMatch(content, urlpattern))
             {
@@ -138,9 +140,8 @@ namespace SVD.Exensions
 
             WebClient DC = new WebClient();
 
-            // Search runs on grindtv.com rather than on the domains listed above, with the query
-            // left unencoded.
-            content = DC.DownloadString(string.Format("http://www.grindtv.com/search/{0}/", query));
+            // Search runs on grindtv.com rather than on the domains listed above.
+            content = DC.DownloadString(string.Format("http://www.grindtv.com/search/{0}/", Uri.EscapeDataString(query)));
 
             // Each link right after a closing </p> is taken as a path relative to the search site.
             String urlpattern = "(?s)(?<=" + Regex.Escape("</p><a href=\"") + ").+?(?=\")";

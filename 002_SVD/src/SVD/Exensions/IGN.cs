@@ -106,8 +106,9 @@ namespace SVD.Exensions
         /// </summary>
         public VideoInfo getXtube(Uri url)
         {
-            WebClient wbc = new WebClient();
-            string html = wbc.DownloadString(url);
+            string html;
+            using (WebClient wbc = new WebClient())
+                html = wbc.DownloadString(url);
             // Captures the lazy text between `video" content="` and the next quote, so `og:video"
             // content="a.mp4"` gives a.mp4.
             string re1 = "(?s)(?<=" + Regex.Escape("video\" content=\"") + ").+?(?=" + Regex.Escape("\"") + ")";
@@ -166,7 +167,9 @@ namespace SVD.Exensions
 
 
                 // Trims everything before the results list so links elsewhere on the page are not
-                // matched.
+                // matched; a page without the list has no results.
+                if (html.IndexOf("search-list") < 0)
+                    yield break;
                 html = html.Substring(html.IndexOf("search-list"), html.Length - html.IndexOf("search-list"));
 
 

@@ -100,8 +100,9 @@ namespace SVD.Exensions
         /// </summary>
         public Extensions.VideoInfo getXtube(Uri url)
         {
-            System.Net.WebClient wc = new System.Net.WebClient();
-            string wcResponse = wc.DownloadString(url);
+            string wcResponse;
+            using (System.Net.WebClient wc = new System.Net.WebClient())
+                wcResponse = wc.DownloadString(url);
 
             // Captures the text between data-metadata=" and the next quote, lazily, so only the
             // first attribute's value is taken; (?s) lets it span line breaks.
@@ -203,15 +204,15 @@ namespace SVD.Exensions
             try
             {
                 wc = new System.Net.WebClient();
-                // The query is inserted into the URL as given, without encoding.
-                wcResponse = wc.DownloadString(string.Format("http://www.msn.com/en-us/video/searchresults?q={0}", query));
+                wcResponse = wc.DownloadString(string.Format("http://www.msn.com/en-us/video/searchresults?q={0}", Uri.EscapeDataString(query)));
 
                 // Captures each relative path after a href="/en-us/video/ up to the closing quote.
                 String patternVideoIDs = @"(?s)(?<=" + System.Text.RegularExpressions.Regex.Escape("a href=\"/en-us/video/") + ").+?(?=\")";
 
                 // Cuts the page down to start at the search results marker so links before it are
-                // not matched. If the marker is absent, Substring throws and the exception reaches
-                // the caller.
+                // not matched. A page without the marker has no results.
+                if (wcResponse.IndexOf("srchres") < 0)
+                    yield break;
                 wcResponse = wcResponse.Substring(wcResponse.IndexOf("srchres"), wcResponse.Length - wcResponse.IndexOf("srchres"));
                 if (System.Text.RegularExpressions.Regex.IsMatch(wcResponse, patternVideoIDs))
                 {

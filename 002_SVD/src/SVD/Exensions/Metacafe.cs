@@ -166,9 +166,7 @@ namespace SVD.Exensions {
 
             try {
                 WebClient wc = new WebClient();
-                // The query is inserted into the path without encoding, so spaces or slashes in it
-                // change the requested address.
-                k = wc.DownloadString(String.Format("http://www.metacafe.com/topics/{0}", query));
+                k = wc.DownloadString(String.Format("http://www.metacafe.com/topics/{0}", Uri.EscapeDataString(query)));
             }
             catch (Exception) {
                 throw;
@@ -214,9 +212,9 @@ namespace SVD.Exensions {
         /// <returns>VideoInfo Enumarable</returns>
         private IEnumerable<VideoInfo> getCafe(Uri url) {
 
-            WebClient wc = new WebClient();
-
-            String k = wc.DownloadString(url);
+            String k;
+            using (WebClient wc = new WebClient())
+                k = wc.DownloadString(url);
 
             // Unescaping the whole page is needed because the flashvars value is percent-encoded;
             // the title and description are unescaped with it.

@@ -156,8 +156,7 @@ namespace SVD.Exensions
             try
             {
                 WebClient wc = new WebClient();
-                // The query goes into the address without encoding.
-                collection = wc.DownloadString(string.Format("http://mpora.com/search/videos?q={0}", query));
+                collection = wc.DownloadString(string.Format("http://mpora.com/search/videos?q={0}", HttpUtility.UrlEncode(query)));
                 string embedRegex = "(?s)(?<=" + Regex.Escape("<a href=\"/videos/") + ").+?(?=\")";
                 if (Regex.IsMatch(collection, embedRegex))
                 {

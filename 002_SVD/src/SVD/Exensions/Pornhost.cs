@@ -101,9 +101,7 @@ namespace SVD.Exensions
             try
             {
                 WebClient wc = new WebClient();
-                // The query is inserted as given, with no encoding, so the caller must pass a
-                // string that is already valid inside a URL.
-                string html = wc.DownloadString(string.Format("http://www.pornhost.com/search.html?search={0}&type=0&sort=hits", query));
+                string html = wc.DownloadString(string.Format("http://www.pornhost.com/search.html?search={0}&type=0&sort=hits", Uri.EscapeDataString(query)));
                 string pattern = @"(?s)(?<=" + Regex.Escape("<a target=\"_top\" href=\"/") + ").+?(?=\")";
                 if (Regex.IsMatch(html, pattern))
                 {

@@ -164,9 +164,7 @@ namespace SVD.Exensions
             try
             {
                 WebClient wc = new WebClient();
-                // The query is inserted unencoded, so spaces or ampersands in it change the
-                // request.
-                html = wc.DownloadString(String.Format("http://www.streetfire.net/videos/?t={0}", query));
+                html = wc.DownloadString(String.Format("http://www.streetfire.net/videos/?t={0}", Uri.EscapeDataString(query)));
                 // Captures each relative video path between "/video/" and the closing quote.
                 // Duplicate links on the page produce duplicate results.
                 string pattern1 = @"(?s)(?<=" + Regex.Escape(@"<a href=""/video/") + @").+?(?=" + Regex.Escape(@"""") + ")";

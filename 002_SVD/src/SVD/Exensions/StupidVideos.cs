@@ -153,8 +153,7 @@ namespace SVD.Exensions
 
 
                 WebClient wc = new WebClient();
-                // The query is inserted into the path as given, with no escaping.
-                string data = wc.DownloadString(string.Format("http://www.stupidvideos.com/search/{0}", query));
+                string data = wc.DownloadString(string.Format("http://www.stupidvideos.com/search/{0}", Uri.EscapeDataString(query)));
                 string regex = @"(?s)(?<=" + Regex.Escape("<p><a href=\"/video/") + ").+?(?=\")";
                 if(Regex.IsMatch(data, regex)){
                     matches = Regex.Matches(data, regex);

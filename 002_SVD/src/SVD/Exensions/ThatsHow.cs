@@ -150,7 +150,7 @@ namespace SVD.Exensions
         {
 
             WebClient _WebClient = new WebClient();
-            string data = _WebClient.DownloadString(string.Format("http://www.thatshow.com/search/?search_id={0}&search_type=search_videos&submit=+", query));
+            string data = _WebClient.DownloadString(string.Format("http://www.thatshow.com/search/?search_id={0}&search_type=search_videos&submit=+", HttpUtility.UrlEncode(query)));
 
             string strRegex = @"(?s)(?<=" + Regex.Escape(@"<p class=""video_title""><a href=""http://www.thatshow.com/video/") + ").+?(?=\")";
             if (Regex.IsMatch(data, strRegex))

@@ -131,7 +131,7 @@ namespace SVD.Exensions
         public IEnumerable<VideoInfo> Search(string query, int count)
         {
             WebClient _WebClient = new WebClient();
-            string data = _WebClient.DownloadString(string.Format("http://www.videobash.com/search?search={0}", query));
+            string data = _WebClient.DownloadString(string.Format("http://www.videobash.com/search?search={0}", HttpUtility.UrlEncode(query)));
 
             string strRegex = @"(?s)(?<=" + Regex.Escape(@"<h3><a href=""http://www.videobash.com/video_show/") + ").+?(?=\")";
             if (Regex.IsMatch(data, strRegex))

@@ -163,9 +163,7 @@ namespace SVD.Exensions
             try
             {
                 WebClient wc = new WebClient();
-                // The keywords are inserted without encoding, so a query containing "&" adds extra
-                // parameters to the request.
-                html = wc.DownloadString(String.Format("http://www.videojug.com/search?keywords={0}&tag=vj-home&content=Videos", query));
+                html = wc.DownloadString(String.Format("http://www.videojug.com/search?keywords={0}&tag=vj-home&content=Videos", HttpUtility.UrlEncode(query)));
                 // Only links headed by "<h2>Film: " are taken. Each match is the film slug up to
                 // the closing quote.
                 string pattern1 = @"(?s)(?<=" + Regex.Escape(@"<h2>Film: <a href=""/film/") + @").+?(?=" + Regex.Escape(@"""") + ")";

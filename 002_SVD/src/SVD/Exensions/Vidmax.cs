@@ -76,8 +76,9 @@ namespace SVD.Exensions
 
 		public VideoInfo getXtube(Uri url)
 		{
-			WebClient wc = new WebClient();
-			string downloadPage = wc.DownloadString(url);
+			string downloadPage;
+			using (WebClient wc = new WebClient())
+				downloadPage = wc.DownloadString(url);
 
 			//Get short video url
 			var pattern = "(?s)(?<=" + Regex.Escape(@"video"" content=""") + ").+?(?=" + Regex.Escape(@"""") + ")";
@@ -129,7 +130,7 @@ namespace SVD.Exensions
 				WebClient wc = new WebClient();
 				// This is an iterator, so the download and any exception from it happen on the
 				// first MoveNext, not when Search is called.
-				string downloadPage = wc.DownloadString(string.Format("http://vidmax.com/search/{0}", query));
+				string downloadPage = wc.DownloadString(string.Format("http://vidmax.com/search/{0}", Uri.EscapeDataString(query)));
 
 				var pattern = "(?s)(?<=" + Regex.Escape(@"<h2><a href=""/video/") + ").+?(?=\")";
 
@@ -261,8 +262,9 @@ namespace SVD.Exensions
 
 		public VideoInfo Get(Uri url)
 		{
-			WebClient wc = new WebClient();
-			string downloadPage = wc.DownloadString(url);
+			string downloadPage;
+			using (WebClient wc = new WebClient())
+				downloadPage = wc.DownloadString(url);
 
 			// Order matters: a YouTube embed wins over a Vimeo one, and either wins over a direct
 			// mp4 source on the same page.
@@ -339,7 +341,7 @@ namespace SVD.Exensions
 				// with the domain prefix below.
 				var pattern = "(?s)(?<=" + Regex.Escape(@"<a href=""http://video-fishing.com") + ").+?(?=\")";
 
-				downloadPage = wc.DownloadString(string.Format("http://video-fishing.com/?s={0}", query));
+				downloadPage = wc.DownloadString(string.Format("http://video-fishing.com/?s={0}", HttpUtility.UrlEncode(query)));
 
 				if (Regex.IsMatch(downloadPage, pattern))
 				{

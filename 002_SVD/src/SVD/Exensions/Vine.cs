@@ -103,8 +103,9 @@ namespace SVD.Exensions
             var favoriteUrl = "";
             try
             {
-                var webClient = new System.Net.WebClient();
-                var pageHTML = webClient.DownloadString(url);
+                string pageHTML;
+                using (var webClient = new System.Net.WebClient())
+                    pageHTML = webClient.DownloadString(url);
                 // The pattern takes the text after postIdStr": " up to the next ", so the id must
                 // be a quoted value followed by a comma; (?s) lets it span line breaks.
                 var pagePattern = @"(?s)(?<=postIdStr"": "").+?(?="",)";
@@ -131,9 +132,7 @@ namespace SVD.Exensions
             var searchUrl = "";
             try
             {
-                // The query is inserted as is, without URL escaping, so spaces or reserved
-                // characters pass straight into the path.
-                searchUrl = string.Format("https://api.vineapp.com/timelines/tags/{0}?size={1}", query, count);
+                searchUrl = string.Format("https://api.vineapp.com/timelines/tags/{0}?size={1}", Uri.EscapeDataString(query), count);
             }
             catch (Exception)
             {
@@ -164,8 +163,9 @@ namespace SVD.Exensions
         /// </summary>
         private IEnumerable<VideoInfo> getVines(string configUrl)
         {
-            var webClient = new System.Net.WebClient();
-            var JSONString = webClient.DownloadString(configUrl);
+            string JSONString;
+            using (var webClient = new System.Net.WebClient())
+                JSONString = webClient.DownloadString(configUrl);
             dynamic jsonObj = JsonConvert.DeserializeObject(JSONString);
             foreach (var item in jsonObj.data.records)
             {

@@ -103,7 +103,7 @@ namespace SVD.Exensions
         {
             // Iterating lazily means the search request runs only when the caller enumerates the
             // results.
-            foreach (var vi in ParseGDataFeed(string.Format("https://gdata.youtube.com/feeds/api/videos?q={0}&max-results={1}&v=2", query, count.ToString())))
+            foreach (var vi in ParseGDataFeed(string.Format("https://gdata.youtube.com/feeds/api/videos?q={0}&max-results={1}&v=2", HttpUtility.UrlEncode(query), count.ToString())))
             {
                 yield return vi;
             }
@@ -296,6 +296,7 @@ namespace SVD.Exensions
 
             foreach (SyndicationItem item in feed.Items)
             {
+                description = "";
                 try
                 {
                     SyndicationElementExtensionCollection ext_c = item.ElementExtensions;

@@ -19,10 +19,9 @@ namespace SVD.Exensions
 
             try
             {
-                WebClient DC = new WebClient();
-
-
-                String content = DC.DownloadString(vi.VideoUrl);
+                String content;
+                using (WebClient DC = new WebClient())
+                    content = DC.DownloadString(vi.VideoUrl);
 
                 
 
@@ -118,8 +117,9 @@ namespace SVD.Exensions
         }
         public SVD.Extensions.VideoInfo Get(Uri url)
         {
-            WebClient DC = new WebClient();
-            string content = DC.DownloadString(url);
+            string content;
+            using (WebClient DC = new WebClient())
+                content = DC.DownloadString(url);
 
             // Provider value "1" is the only case handled, and it is sent to the YouTube handler;
             // any other provider, or no attribute at all, returns null.

@@ -103,11 +103,11 @@ namespace SVD.Exensions
                 {
                     var req = new WebClient();
                     req.Headers.Add("user-agent", "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/39.0.2171.65 Safari/537.36");
-                    // The query is inserted into the path as given, without encoding.
-                    var html = req.DownloadString(string.Format("http://www.ebaumsworld.com/search/{0}/video", query));
+                    var html = req.DownloadString(string.Format("http://www.ebaumsworld.com/search/{0}/video", Uri.EscapeDataString(query)));
                     // Keeps only the text from the first "mediaListColumn" onward, so links above
-                    // the result list are not matched. If the marker is absent, IndexOf gives -1
-                    // and Substring throws.
+                    // the result list are not matched. A page without the marker has no results.
+                    if (html.IndexOf("mediaListColumn") < 0)
+                        yield break;
                     html = html.Substring(html.IndexOf("mediaListColumn"),html.Length-html.IndexOf("mediaListColumn"));               
 
                     string regex = "(?s)(?<=" + System.Text.RegularExpressions.Regex.Escape("<a href=\"/video/") + ").+?(?=\")";

@@ -154,8 +154,8 @@ namespace SVD.Exensions
                 WebClient wbc = new WebClient();
                 // Passes count as per_page, so the site is asked for as many talks as requested.
                 html = wbc.DownloadString(string.Format("http://www.ted.com/search?cat=talks&per_page={1}&q={0}", HttpUtility.UrlEncode(query), count.ToString()));
-                // Matches every site-relative link on the page, not only talk links.
-                string re1 = "(?s)(?<=" + Regex.Escape("<a href=\"/") + ").+?(?=\")";
+                // Matches only the talk links, so navigation links on the page are not fetched.
+                string re1 = "(?s)(?<=" + Regex.Escape("<a href=\"/talks/") + ").+?(?=\")";
                 if (Regex.IsMatch(html, re1))
                 {
                     MatchCollection mc = Regex.Matches(html, re1);
@@ -163,9 +163,8 @@ namespace SVD.Exensions
                     // Takes every second match, so 6 matches fetch indexes 0, 2 and 4.
                     for (int x = 0; x < mc.Count; x += 2)
                     {
-                        // The captured path has no leading slash, so it is appended after the
-                        // root's slash.
-                        yield return this.getXtube(new Uri(string.Format("http://www.ted.com/{0}", mc[x].Value)));
+                        // The captured path is the talk's name, appended after "/talks/".
+                        yield return this.getXtube(new Uri(string.Format("http://www.ted.com/talks/{0}", mc[x].Value)));
                         vvvv++;
                         if (count == vvvv)
                             break;

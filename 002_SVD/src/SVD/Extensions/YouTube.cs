@@ -26,7 +26,7 @@ namespace SVD.Extensions
         /// Captures the id that follows "v=", "v/" or "youtu.be/", stopping at '&amp;' or a
         /// newline.
         /// </summary>
-        private const string vidRegExp = @"#(?<=v=)[a-zA-Z0-9-]+(?=&)|(?<=v\/)[^&\n]+|(?<=v=)[^&\n]+|(?<=youtu.be/)[^&\n]+#";
+        private const string vidRegExp = @"(?<=v=)[a-zA-Z0-9-]+(?=&)|(?<=v\/)[^&\n]+|(?<=v=)[^&\n]+|(?<=youtu.be/)[^&\n]+";
         /// <summary>
         /// The "youtu.be/" alternative also matches here, so with PreferList set, a short link is
         /// treated as a list.
@@ -75,7 +75,7 @@ namespace SVD.Extensions
         public IEnumerable<VideoInfo> Search(string query, int count)
         {
             /* Search YouTube */
-            var url = string.Format("https://www.youtube.com/results?search_query={0}&lclk=video&filters=video", query);
+            var url = string.Format("https://www.youtube.com/results?search_query={0}&lclk=video&filters=video", HttpUtility.UrlEncode(query));
             MatchCollection mc = null;
             try
             {
@@ -253,13 +253,13 @@ namespace SVD.Extensions
                 throw;
             }
 
-            // Declared outside the loop, so an item without a media group keeps the previous
-            // item's description.
+            // Declared outside the loop; the description is emptied for each item.
             var vidId = "";
             var title = "";
             var desc = "";
             foreach (SyndicationItem item in meta.Items)
             {
+                desc = "";
                 try
                 {
                     // Only the first extension named "group" is read for the description.
