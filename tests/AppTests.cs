@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using App;
 using App.Properties;
@@ -157,11 +156,10 @@ namespace Tests
         {
             using (var dialog = new PasswordDialog())
             {
-                string[] texts = { oldPassword, newPassword, newPassword };
-                string[] boxes = { "oldPasswordTextBox", "newPasswordTextBox", "confirmTextBox" };
-                for (int i = 0; i < boxes.Length; i++)
-                    ((TextBox)typeof(PasswordDialog).GetField(boxes[i], BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = texts[i];
-                typeof(PasswordDialog).GetMethod("OkButton_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                JobsTests.Get<TextBox>(dialog, "oldPasswordTextBox").Text = oldPassword;
+                JobsTests.Get<TextBox>(dialog, "newPasswordTextBox").Text = newPassword;
+                JobsTests.Get<TextBox>(dialog, "confirmTextBox").Text = newPassword;
+                JobsTests.Click(dialog, "OkButton_Click");
             }
         }
 
