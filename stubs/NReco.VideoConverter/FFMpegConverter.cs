@@ -1,4 +1,4 @@
-// Stand-in for NReco.VideoConverter, written from 001_App's callers (VideoConverter2 and
+// Stand-in for NReco.VideoConverter, written from App's callers (VideoConverter2 and
 // VideoListForm): FFMpegConverter.ConvertMedia runs Debian's ffmpeg (found on PATH), raises
 // ConvertProgress as ffmpeg reports the time it has processed, and Abort stops it.
 using System;

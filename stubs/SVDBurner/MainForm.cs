@@ -1,4 +1,4 @@
-// Stand-in for the disc burner window (SVDBurner.MainForm) that 001_App's Burner button opens: a
+// Stand-in for the disc burner window (SVDBurner.MainForm) that App's Burner button opens: a
 // plain window, as the burner itself can't be had.
 using System.Windows.Forms;
 

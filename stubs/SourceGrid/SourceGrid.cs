@@ -1,4 +1,4 @@
-// Stand-in for SourceGrid, the grid control of 001_App's MainForm2 and VideoListForm, written from
+// Stand-in for SourceGrid, the grid control of App's MainForm2 and VideoListForm, written from
 // those callers only: a scrolling grid of cells with value, image, tooltip and view colours, check
 // box cells, rows added, inserted, hidden and selected, column sizing, and linked controls shown over
 // their cell. It has no header row, sorting or editing: the callers use none.
