@@ -11,7 +11,6 @@ using System.Threading;
 using System.Windows.Forms;
 using App;
 using App.Properties;
-using c.d;
 using NReco.VideoConverter;
 using SourceGrid;
 using SVD.Extensions;

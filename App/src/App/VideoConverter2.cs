@@ -1,6 +1,5 @@
 using NReco.VideoConverter;
 using SVD.Extensions;
-using c.d;
 
 namespace App
 {

@@ -14,7 +14,6 @@ using SourceGrid.Cells;
 using NReco.VideoConverter;
 
 using App.Properties;
-using c.d;
 
 namespace App
 {

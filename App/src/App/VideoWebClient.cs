@@ -5,10 +5,10 @@ namespace App
 {
     class VideoWebClient : WebClient
     {
-        private c.d.ProgressCell progressCell;
+        private ProgressCell progressCell;
         private VideoInfo video;
 
-        public c.d.ProgressCell ProgreessControl
+        public ProgressCell ProgreessControl
         {
             get
             {

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace c.d
+namespace App
 {
 	/// <summary>
 	/// The progress bar shown over a row's status cell while it downloads or converts (Value 0 to 100).
