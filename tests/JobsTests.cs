@@ -256,11 +256,11 @@ namespace Tests
             var percents = new List<int>();
             using (var form = new VideoListForm())
             {
-                var converter = new VideoConverter2 { ProgreessControl = new ProgressCell(), VideoDetails = new VideoInfo(null, source, source, null, string.Empty, string.Empty) };
+                var converter = new VideoConverter2 { ProgressControl = new ProgressCell(), VideoDetails = new VideoInfo(null, source, source, null, string.Empty, string.Empty) };
                 // The main window's own handler moves the row's progress bar.
                 MethodInfo handler = typeof(VideoListForm).GetMethod("DownloadFileCompleted", BindingFlags.NonPublic | BindingFlags.Instance);
                 converter.ConvertProgress += (EventHandler<ConvertProgressEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<ConvertProgressEventArgs>), form, handler);
-                converter.ConvertProgress += (s, e) => percents.Add(converter.ProgreessControl.Value);
+                converter.ConvertProgress += (s, e) => percents.Add(converter.ProgressControl.Value);
                 converter.ConvertMedia(source, target, "mp4");
             }
             Assert.Equal(100, percents.Last());

@@ -8,7 +8,7 @@ namespace App
 		ProgressCell pc;
 		VideoInfo v;
 
-		public ProgressCell ProgreessControl {
+		public ProgressCell ProgressControl {
 			get { return pc; }
 			set { pc=value; }
 		}

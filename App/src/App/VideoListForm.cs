@@ -182,7 +182,7 @@ namespace App
 					if (string.Compare(Path.GetExtension(vItem.FileName), "." + extension) != 0 && File.Exists(vItem.FileName))
 					{
 						var converter = new VideoConverter2();
-						converter.ProgreessControl = (ProgressCell)linkedControl.Control;
+						converter.ProgressControl = (ProgressCell)linkedControl.Control;
 						converter.VideoDetails = vItem;
 						converter.ConvertProgress += new System.EventHandler<ConvertProgressEventArgs>(DownloadFileCompleted);
 						converter.ConvertMedia(vItem.FileName, Path.ChangeExtension(vItem.FileName, extension), extension);
@@ -217,7 +217,7 @@ namespace App
 					converter.Abort();
 				}
 				int i = (int)(e.Processed.TotalMilliseconds * 100 / e.TotalDuration.TotalMilliseconds);
-				converter.ProgreessControl.InvokeIfRequired(() => converter.ProgreessControl.Value = i);
+				converter.ProgressControl.InvokeIfRequired(() => converter.ProgressControl.Value = i);
 				dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Refresh()));
 				
 			}
@@ -256,7 +256,7 @@ namespace App
 					await vItem.Extension.GetVideo(vItem);
 								
 					var downloader = new VideoWebClient();
-					downloader.ProgreessControl = (ProgressCell)linkedControl.Control;
+					downloader.ProgressControl = (ProgressCell)linkedControl.Control;
 					vItem.FileName = Path.Combine(AppSettings.Default.DownloadPath, removecr(vItem.Name) + vItem.Extension.Extension);
 					downloader.Video = vItem;
 					downloader.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressChanged);
@@ -333,7 +333,7 @@ namespace App
 				{
 					downloader.CancelAsync();
 				}
-				downloader.ProgreessControl.InvokeIfRequired(() => downloader.ProgreessControl.Value = e.ProgressPercentage);
+				downloader.ProgressControl.InvokeIfRequired(() => downloader.ProgressControl.Value = e.ProgressPercentage);
 				
 			}
 			catch (Exception ex)

@@ -8,7 +8,7 @@ namespace App
         private ProgressCell progressCell;
         private VideoInfo video;
 
-        public ProgressCell ProgreessControl
+        public ProgressCell ProgressControl
         {
             get
             {
