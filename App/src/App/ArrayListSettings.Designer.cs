@@ -11,11 +11,11 @@ namespace App
         {
             get
             {
-                return ((global::System.Collections.ArrayList)(this[ErrorCode.NamesArrayList]));
+                return ((global::System.Collections.ArrayList)(this[Strings.NamesArrayList]));
             }
             set
             {
-                this[ErrorCode.NamesArrayList] = value;
+                this[Strings.NamesArrayList] = value;
             }
         }
     }

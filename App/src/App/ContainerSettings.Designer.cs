@@ -11,11 +11,11 @@ namespace App
         {
             get
             {
-                return ((AccountList)(this[ErrorCode.Settings]));
+                return ((AccountList)(this[Strings.Settings]));
             }
             set
             {
-                this[ErrorCode.Settings] = value;
+                this[Strings.Settings] = value;
             }
         }
     }

@@ -12,11 +12,11 @@ namespace App
         {
             get
             {
-                return ((SortedList<int, string>)(this[ErrorCode.NamesGenericSortedList]));
+                return ((SortedList<int, string>)(this[Strings.NamesGenericSortedList]));
             }
             set
             {
-                this[ErrorCode.NamesGenericSortedList] = value;
+                this[Strings.NamesGenericSortedList] = value;
             }
         }
     }

@@ -54,12 +54,12 @@ namespace App
                 }
                 else
                 {
-                    MessageBox.Show(ErrorCode.Incorrect);
+                    MessageBox.Show(Strings.Incorrect);
                 }
             }
             else
             {
-                MessageBox.Show(ErrorCode.Incorrect);
+                MessageBox.Show(Strings.Incorrect);
             }
         }
 
@@ -84,49 +84,49 @@ namespace App
             confirmTextBox = new TextBox();
             SuspendLayout();
             cancelButton.Location = new Point( 245, 99 );
-            cancelButton.Name = ErrorCode.Cancel;
+            cancelButton.Name = Strings.Cancel;
             cancelButton.Size = new Size( 75, 23 );
             cancelButton.TabIndex = 0;
-            cancelButton.Text = ErrorCode.Cancel;
+            cancelButton.Text = Strings.Cancel;
             cancelButton.UseVisualStyleBackColor = true;
             cancelButton.Click += new EventHandler( CancelButton_Click );
             okButton.Location = new Point( 164, 99 );
-            okButton.Name = ErrorCode.OK;
+            okButton.Name = Strings.OK;
             okButton.Size = new Size( 75, 23 );
             okButton.TabIndex = 1;
-            okButton.Text = ErrorCode.OK;
+            okButton.Text = Strings.OK;
             okButton.UseVisualStyleBackColor = true;
             okButton.Click += new EventHandler( OkButton_Click );
             oldPasswordTextBox.Location = new Point( 96, 21 );
-            oldPasswordTextBox.Name = ErrorCode.OldPassword;
+            oldPasswordTextBox.Name = Strings.OldPassword;
             oldPasswordTextBox.PasswordChar = '*';
             oldPasswordTextBox.Size = new Size( 224, 20 );
             oldPasswordTextBox.TabIndex = 3;
             oldPasswordLabel.AutoSize = true;
             oldPasswordLabel.Location = new Point( 12, 24 );
-            oldPasswordLabel.Name = ErrorCode.OldPassword;
+            oldPasswordLabel.Name = Strings.OldPassword;
             oldPasswordLabel.Size = new Size( 72, 13 );
             oldPasswordLabel.TabIndex = 4;
-            oldPasswordLabel.Text = ErrorCode.OldPassword;
+            oldPasswordLabel.Text = Strings.OldPassword;
             newPasswordLabel.AutoSize = true;
             newPasswordLabel.Location = new Point( 12, 50 );
-            newPasswordLabel.Name = ErrorCode.NewPassword;
+            newPasswordLabel.Name = Strings.NewPassword;
             newPasswordLabel.Size = new Size( 78, 13 );
             newPasswordLabel.TabIndex = 6;
-            newPasswordLabel.Text = ErrorCode.NewPassword;
+            newPasswordLabel.Text = Strings.NewPassword;
             newPasswordTextBox.Location = new Point( 96, 47 );
-            newPasswordTextBox.Name = ErrorCode.NewPassword;
+            newPasswordTextBox.Name = Strings.NewPassword;
             newPasswordTextBox.PasswordChar = '*';
             newPasswordTextBox.Size = new Size( 224, 20 );
             newPasswordTextBox.TabIndex = 5;
             confirmLabel.AutoSize = true;
             confirmLabel.Location = new Point( 12, 76 );
-            confirmLabel.Name = ErrorCode.Confirm;
+            confirmLabel.Name = Strings.Confirm;
             confirmLabel.Size = new Size( 42, 13 );
             confirmLabel.TabIndex = 8;
-            confirmLabel.Text = ErrorCode.Confirm;
+            confirmLabel.Text = Strings.Confirm;
             confirmTextBox.Location = new Point( 96, 73 );
-            confirmTextBox.Name = ErrorCode.ConfirmNewPassword;
+            confirmTextBox.Name = Strings.ConfirmNewPassword;
             confirmTextBox.PasswordChar = '*';
             confirmTextBox.Size = new Size( 224, 20 );
             confirmTextBox.TabIndex = 7;
@@ -145,11 +145,11 @@ namespace App
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
-            Name = ErrorCode.ChangePassword;
+            Name = Strings.ChangePassword;
             ShowIcon = false;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
-            Text = ErrorCode.ChangePassword;
+            Text = Strings.ChangePassword;
             ResumeLayout( false );
             PerformLayout();
         }

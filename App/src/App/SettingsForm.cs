@@ -177,14 +177,14 @@ namespace App
             passwordTextBox.TextChanged += new EventHandler(PasswordTextBox_TextChanged);
             Controls.Add(passwordTextBox);
             okButton = new Button();
-            okButton.Name = ErrorCode.OK;
-            okButton.Text = ErrorCode.OK;
+            okButton.Name = Strings.OK;
+            okButton.Text = Strings.OK;
             okButton.SetBounds(316, 502, 75, 23);
             okButton.Click += new EventHandler(OkButton_Click);
             Controls.Add(okButton);
             cancelButton = new Button();
-            cancelButton.Name = ErrorCode.Cancel;
-            cancelButton.Text = ErrorCode.Cancel;
+            cancelButton.Name = Strings.Cancel;
+            cancelButton.Text = Strings.Cancel;
             cancelButton.DialogResult = DialogResult.Cancel;
             cancelButton.SetBounds(397, 502, 75, 23);
             Controls.Add(cancelButton);

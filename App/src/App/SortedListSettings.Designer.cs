@@ -12,11 +12,11 @@ namespace App
         {
             get
             {
-                return ((SortedList)(this[ErrorCode.NamesSortedList]));
+                return ((SortedList)(this[Strings.NamesSortedList]));
             }
             set
             {
-                this[ErrorCode.NamesSortedList] = value;
+                this[Strings.NamesSortedList] = value;
             }
         }
     }

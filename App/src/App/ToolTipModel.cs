@@ -16,7 +16,7 @@ namespace App
                 return string.Empty;
             }
 
-            return ErrorCode.UseMouseRightButtonToCancel;
+            return Strings.UseMouseRightButtonToCancel;
         }
 
         public static readonly ToolTipModel Instance = new ToolTipModel();

@@ -3,7 +3,7 @@ namespace App
     /// <summary>
     /// The settings' keys, each equal to its property's name, and the texts of the dialogs.
     /// </summary>
-    internal static class ErrorCode
+    internal static class Strings
     {
         public const string Settings = "Settings";
         public const string NamesArrayList = "NamesArrayList";
