@@ -234,7 +234,7 @@ namespace Tests
                     Click(form, "btn_removecell_Click");
                 }
                 if (videos.All(Ended))
-                    Click(form, "but_conv_Click");
+                    Click(form, "btn_removecompleted_Click");
             });
             VideoInfo kept = Videos(shown).Single(v => v != removed);
             Assert.Equal(VideoInfo.VideoInfoStatus.CANCELED, removed.Status);
@@ -258,7 +258,7 @@ namespace Tests
             {
                 var converter = new VideoConverter2 { ProgressControl = new ProgressCell(), VideoDetails = new VideoInfo(null, source, source, null, string.Empty, string.Empty) };
                 // The main window's own handler moves the row's progress bar.
-                MethodInfo handler = typeof(VideoListForm).GetMethod("DownloadFileCompleted", BindingFlags.NonPublic | BindingFlags.Instance);
+                MethodInfo handler = typeof(VideoListForm).GetMethod("ConvertProgressChanged", BindingFlags.NonPublic | BindingFlags.Instance);
                 converter.ConvertProgress += (EventHandler<ConvertProgressEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<ConvertProgressEventArgs>), form, handler);
                 converter.ConvertProgress += (s, e) => percents.Add(converter.ProgressControl.Value);
                 converter.ConvertMedia(source, target, "mp4");

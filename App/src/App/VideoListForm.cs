@@ -33,10 +33,10 @@ namespace App
 		private TextBox textBox1;
 		private ToolStrip toolStrip1;
 		private ToolStripButton btn_downadd;
-		private ToolStripButton but_downlist;
-		private ToolStripButton but_oper;
-		private ToolStripButton button1;
-		private ToolStripButton but_conv;
+		private ToolStripButton btn_settings;
+		private ToolStripButton btn_openfolder;
+		private ToolStripButton btn_removecompleted;
+		private ToolStripButton btn_removepending;
 		private ToolStripSeparator toolStripSeparator1;
 		private ToolStripSeparator toolStripSeparator3;
 		private ToolStripSeparator toolStripSeparator6;
@@ -56,7 +56,7 @@ namespace App
 			foreach (IExtensionContract extension in Program.Extensions.Extensions)
 			{
 				extension.PreferList = AppSettings.Default.PreferList;
-				extension.Quality = (VideoQuality)AppSettings.Default.YoutTubeQ;
+				extension.Quality = AppSettings.Default.YoutTubeQ;
 				
 				_domainDownloads.Add(extension.UID, 0);
 			}
@@ -70,10 +70,10 @@ namespace App
 		private void VideoListForm_Load(object sender, EventArgs e)
 		{
 		}
-		private void but_downlist_Click(object sender, EventArgs e)
+		private void btn_settings_Click(object sender, EventArgs e)
 		{
-			SettingsForm v = new SettingsForm();
-			DialogResult dialogResult = v.ShowDialog();
+			SettingsForm settingsForm = new SettingsForm();
+			settingsForm.ShowDialog();
 		}
 		private void btn_downadd_Click(object sender, EventArgs e)
 		{
@@ -91,18 +91,18 @@ namespace App
 						cell.ToolTipText = v.Description;
 						dgv_Video[num, 0] = cell;
 						dgv_Video[num, 0].AddController(_toolTip);
-						Control dwonprogb = new ProgressCell();
-						AddControlInGrid(dwonprogb);
+						Control progressCell = new ProgressCell();
+						AddControlInGrid(progressCell);
 
-						Cell cell2 = new Cell("Waiting");
-						dgv_Video[num, 1] = cell2;
-						SourceGrid.Cells.Views.Cell cell2View = new SourceGrid.Cells.Views.Cell();
-						cell2View.BackColor = Color.Red;
-						dgv_Video[num, 1].View = cell2View;
+						Cell statusCell = new Cell("Waiting");
+						dgv_Video[num, 1] = statusCell;
+						SourceGrid.Cells.Views.Cell statusView = new SourceGrid.Cells.Views.Cell();
+						statusView.BackColor = Color.Red;
+						dgv_Video[num, 1].View = statusView;
 
 						v.Index = num;
-						var linkedControlValue = new SourceGrid.LinkedControlValue(dwonprogb, new SourceGrid.Position(num, 1));
-						_tasks.Add(Task.Factory.StartNew(() => LaunchContextMenu2(v, linkedControlValue)));
+						var linkedControlValue = new SourceGrid.LinkedControlValue(progressCell, new SourceGrid.Position(num, 1));
+						_tasks.Add(Task.Factory.StartNew(() => DownloadVideo(v, linkedControlValue)));
 						num++;
 					}
 					dgv_Video.Columns[1].MinimalWidth = 200;
@@ -152,7 +152,7 @@ namespace App
 			
 		}
 		
-		async Task LaunchContextMenu(VideoInfo vItem, LinkedControlValue linkedControl, string extension)
+		async Task ConvertVideo(VideoInfo vItem, LinkedControlValue linkedControl, string extension)
 		{
 			try
 			{
@@ -184,12 +184,12 @@ namespace App
 						var converter = new VideoConverter2();
 						converter.ProgressControl = (ProgressCell)linkedControl.Control;
 						converter.VideoDetails = vItem;
-						converter.ConvertProgress += new System.EventHandler<ConvertProgressEventArgs>(DownloadFileCompleted);
+						converter.ConvertProgress += new System.EventHandler<ConvertProgressEventArgs>(ConvertProgressChanged);
 						converter.ConvertMedia(vItem.FileName, Path.ChangeExtension(vItem.FileName, extension), extension);
 						converted = true;
 					}
 				
-					VideoInfo_Finsh(linkedControl, vItem, "Completed");
+					VideoInfo_Finish(linkedControl, vItem, "Completed");
 				
 					if (converted && AppSettings.Default.DeleteSource)
 					{
@@ -207,7 +207,7 @@ namespace App
 				_convertCount--;
 			}
 		}
-		void DownloadFileCompleted(object d, ConvertProgressEventArgs e)
+		void ConvertProgressChanged(object d, ConvertProgressEventArgs e)
 		{
 			try
 			{
@@ -227,7 +227,7 @@ namespace App
 			}
 		}
 		
-		async Task LaunchContextMenu2(VideoInfo vItem, LinkedControlValue linkedControl)
+		async Task DownloadVideo(VideoInfo vItem, LinkedControlValue linkedControl)
 		{
 			try
 			{
@@ -257,13 +257,13 @@ namespace App
 								
 					var downloader = new VideoWebClient();
 					downloader.ProgressControl = (ProgressCell)linkedControl.Control;
-					vItem.FileName = Path.Combine(AppSettings.Default.DownloadPath, removecr(vItem.Name) + vItem.Extension.Extension);
+					vItem.FileName = Path.Combine(AppSettings.Default.DownloadPath, ToFileName(vItem.Name) + vItem.Extension.Extension);
 					downloader.Video = vItem;
 					downloader.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressChanged);
 					
 					await downloader.DownloadFileTaskAsync(vItem.VideoUrl, vItem.FileName);
 					
-					VideoInfo_Finsh(linkedControl, vItem, "Completed");
+					VideoInfo_Finish(linkedControl, vItem, "Completed");
 				}
 			}
 			catch (Exception ex)
@@ -278,7 +278,7 @@ namespace App
 		}
 		
 		/// <summary>The video's title as a file name: without line breaks and the characters a file name can't hold.</summary>
-		static string removecr(string name)
+		static string ToFileName(string name)
 		{
 			foreach (char c in Path.GetInvalidFileNameChars())
 				name = name.Replace(c.ToString(), string.Empty);
@@ -290,34 +290,34 @@ namespace App
 			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Add(linkedControl)));
 			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Invalidate()));
 		}
-		void VideoInfo_Finsh(LinkedControlValue linkedControl, VideoInfo v, String text)
+		void VideoInfo_Finish(LinkedControlValue linkedControl, VideoInfo v, String text)
 		{
 			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Remove(linkedControl)));
 			if (v.Status == VideoInfo.VideoInfoStatus.CANCELED)
 				return;
-			var cell3 = new Cell(text);
-			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = cell3));
-			var cell4View2 = new SourceGrid.Cells.Views.Cell();
-			cell4View2.BackColor = Color.Green;
-			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = cell4View2));
+			var statusCell = new Cell(text);
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = statusCell));
+			var statusView = new SourceGrid.Cells.Views.Cell();
+			statusView.BackColor = Color.Green;
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = statusView));
 			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Refresh()));
 			lock (_lock)
 			{
 				v.Status = VideoInfo.VideoInfoStatus.FINISHED;
 			}
 		}
-		void VideoInfo_Error(LinkedControlValue linkedControl, VideoInfo v, Exception s)
+		void VideoInfo_Error(LinkedControlValue linkedControl, VideoInfo v, Exception ex)
 		{
 			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.LinkedControls.Remove(linkedControl)));
 			if (v.Status == VideoInfo.VideoInfoStatus.CANCELED)
 				return;
-			Program.Log.Error(s);
-			var cell3 = new Cell("Eroor");
-			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = cell3));
-			var cell4View2 = new SourceGrid.Cells.Views.Cell();
-			cell4View2.BackColor = Color.Black;
-			cell4View2.ForeColor = Color.White;
-			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = cell4View2));
+			Program.Log.Error(ex);
+			var statusCell = new Cell("Eroor");
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1] = statusCell));
+			var statusView = new SourceGrid.Cells.Views.Cell();
+			statusView.BackColor = Color.Black;
+			statusView.ForeColor = Color.White;
+			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video[linkedControl.Position.Row, 1].View = statusView));
 			dgv_Video.InvokeIfRequired(new Action(() => dgv_Video.Refresh()));
 			lock (_lock)
 			{
@@ -342,12 +342,12 @@ namespace App
 			}
 		}
 		
-		private void but_oper_Click(object sender, EventArgs e)
+		private void btn_openfolder_Click(object sender, EventArgs e)
 		{
 			Process.Start(AppSettings.Default.DownloadPath);
 		}
 		
-		private void but_conv_Click(object sender, EventArgs e)
+		private void btn_removecompleted_Click(object sender, EventArgs e)
 		
 		{
 			lock (_lock)
@@ -399,8 +399,8 @@ namespace App
 					dialog.Title = "Select files";
 					if (dialog.ShowDialog() == DialogResult.OK)
 					{
-						using (var f2 = new ExportOptionsForm())
-						if (f2.ShowDialog(this) == DialogResult.OK)
+						using (var exportOptions = new ExportOptionsForm())
+						if (exportOptions.ShowDialog(this) == DialogResult.OK)
 						{
 							var selVideos = new List<VideoInfo>();
 							foreach (String filePath in dialog.FileNames)
@@ -418,16 +418,16 @@ namespace App
 							}
 							foreach (var item in selVideos)
 							{
-								Cell cell2 = new Cell("Waiting");
-								dgv_Video[item.Index, 1] = cell2;
-								SourceGrid.Cells.Views.Cell cell2View = new SourceGrid.Cells.Views.Cell();
-								cell2View.BackColor = Color.Red;
-								cell2.View = cell2View;
+								Cell statusCell = new Cell("Waiting");
+								dgv_Video[item.Index, 1] = statusCell;
+								SourceGrid.Cells.Views.Cell statusView = new SourceGrid.Cells.Views.Cell();
+								statusView.BackColor = Color.Red;
+								statusCell.View = statusView;
 								dgv_Video.Refresh();
-								var dwonprogb = new ProgressCell();
-								AddControlInGrid(dwonprogb);
-                                var linkedControlValue = new SourceGrid.LinkedControlValue(dwonprogb, new SourceGrid.Position(item.Index, 1));
-                                _tasks.Add(Task.Factory.StartNew(() => LaunchContextMenu(item, linkedControlValue, f2.Extension)));
+								var progressCell = new ProgressCell();
+								AddControlInGrid(progressCell);
+                                var linkedControlValue = new SourceGrid.LinkedControlValue(progressCell, new SourceGrid.Position(item.Index, 1));
+                                _tasks.Add(Task.Factory.StartNew(() => ConvertVideo(item, linkedControlValue, exportOptions.Extension)));
                             }
 						}
 
@@ -444,7 +444,7 @@ namespace App
 		private void btn_burn_Click(System.Object sender, System.EventArgs e)
 		{
 			SVDBurner.MainForm mainForm = new SVDBurner.MainForm();
-			DialogResult dialogResult = mainForm.ShowDialog();
+			mainForm.ShowDialog();
 			
 		}
 		
@@ -487,11 +487,11 @@ namespace App
 			this.toolStrip1 = new ToolStrip();
 			this.btn_downadd = new ToolStripButton();
 			this.toolStripSeparator1 = new ToolStripSeparator();
-			this.but_downlist = new ToolStripButton();
-			this.but_oper = new ToolStripButton();
+			this.btn_settings = new ToolStripButton();
+			this.btn_openfolder = new ToolStripButton();
 			this.toolStripSeparator3 = new ToolStripSeparator();
-			this.button1 = new ToolStripButton();
-			this.but_conv = new ToolStripButton();
+			this.btn_removecompleted = new ToolStripButton();
+			this.btn_removepending = new ToolStripButton();
 			this.toolStripSeparator6 = new ToolStripSeparator();
 			this.but_fileadd = new ToolStripButton();
 			this.btn_burn = new ToolStripButton();
@@ -544,11 +544,11 @@ namespace App
 			this.toolStrip1.Items.AddRange(new ToolStripItem[] {
             this.btn_downadd,
             this.toolStripSeparator1,
-            this.but_downlist,
-            this.but_oper,
+            this.btn_settings,
+            this.btn_openfolder,
             this.toolStripSeparator3,
-            this.button1,
-            this.but_conv,
+            this.btn_removecompleted,
+            this.btn_removepending,
             this.toolStripSeparator6,
             this.but_fileadd,
             this.btn_burn,
@@ -578,23 +578,23 @@ namespace App
 			// 
 			// but_downlist
 			// 
-			this.but_downlist.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			this.but_downlist.Image = ((Image)(resources.GetObject("but_downlist.Image")));
-			this.but_downlist.ImageTransparentColor = Color.Magenta;
-			this.but_downlist.Name = "but_downlist";
-			this.but_downlist.Size = new System.Drawing.Size(23, 22);
-			this.but_downlist.Text = "Settings";
-			this.but_downlist.Click += new EventHandler(but_downlist_Click);
+			this.btn_settings.DisplayStyle = ToolStripItemDisplayStyle.Image;
+			this.btn_settings.Image = ((Image)(resources.GetObject("but_downlist.Image")));
+			this.btn_settings.ImageTransparentColor = Color.Magenta;
+			this.btn_settings.Name = "but_downlist";
+			this.btn_settings.Size = new System.Drawing.Size(23, 22);
+			this.btn_settings.Text = "Settings";
+			this.btn_settings.Click += new EventHandler(btn_settings_Click);
 			// 
 			// but_oper
 			// 
-			this.but_oper.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			this.but_oper.Image = ((Image)(resources.GetObject("but_oper.Image")));
-			this.but_oper.ImageTransparentColor = Color.Magenta;
-			this.but_oper.Name = "but_oper";
-			this.but_oper.Size = new System.Drawing.Size(23, 22);
-			this.but_oper.Text = "Open Files Folder";
-			this.but_oper.Click += new EventHandler(but_oper_Click);
+			this.btn_openfolder.DisplayStyle = ToolStripItemDisplayStyle.Image;
+			this.btn_openfolder.Image = ((Image)(resources.GetObject("but_oper.Image")));
+			this.btn_openfolder.ImageTransparentColor = Color.Magenta;
+			this.btn_openfolder.Name = "but_oper";
+			this.btn_openfolder.Size = new System.Drawing.Size(23, 22);
+			this.btn_openfolder.Text = "Open Files Folder";
+			this.btn_openfolder.Click += new EventHandler(btn_openfolder_Click);
 			// 
 			// toolStripSeparator3
 			// 
@@ -603,23 +603,23 @@ namespace App
 			// 
 			// button1
 			// 
-			this.button1.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			this.button1.Image = ((Image)(resources.GetObject("button1.Image")));
-			this.button1.ImageTransparentColor = Color.Magenta;
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(23, 22);
-			this.button1.Text = "Remove Completed Items";
-			this.button1.Click += new EventHandler(but_conv_Click);
+			this.btn_removecompleted.DisplayStyle = ToolStripItemDisplayStyle.Image;
+			this.btn_removecompleted.Image = ((Image)(resources.GetObject("button1.Image")));
+			this.btn_removecompleted.ImageTransparentColor = Color.Magenta;
+			this.btn_removecompleted.Name = "button1";
+			this.btn_removecompleted.Size = new System.Drawing.Size(23, 22);
+			this.btn_removecompleted.Text = "Remove Completed Items";
+			this.btn_removecompleted.Click += new EventHandler(btn_removecompleted_Click);
 			// 
 			// but_conv
 			// 
-			this.but_conv.DisplayStyle = ToolStripItemDisplayStyle.Image;
-			this.but_conv.Image = ((Image)(resources.GetObject("but_conv.Image")));
-			this.but_conv.ImageTransparentColor = Color.Magenta;
-			this.but_conv.Name = "but_conv";
-			this.but_conv.Size = new System.Drawing.Size(23, 22);
-			this.but_conv.Text = "Remove Pending and Failed Items";
-			this.but_conv.Click += new EventHandler(btn_removecell_Click);
+			this.btn_removepending.DisplayStyle = ToolStripItemDisplayStyle.Image;
+			this.btn_removepending.Image = ((Image)(resources.GetObject("but_conv.Image")));
+			this.btn_removepending.ImageTransparentColor = Color.Magenta;
+			this.btn_removepending.Name = "but_conv";
+			this.btn_removepending.Size = new System.Drawing.Size(23, 22);
+			this.btn_removepending.Text = "Remove Pending and Failed Items";
+			this.btn_removepending.Click += new EventHandler(btn_removecell_Click);
 			// 
 			// toolStripSeparator6
 			// 
