@@ -37,8 +37,8 @@ namespace App
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.completebtn = new System.Windows.Forms.Button();
             this.cancelbtn = new System.Windows.Forms.Button();
+            this.completebtn = new System.Windows.Forms.Button();
             this._fconvert = new System.Windows.Forms.RadioButton();
             this._fin = new System.Windows.Forms.RadioButton();
             this._convert = new System.Windows.Forms.RadioButton();
@@ -47,25 +47,25 @@ namespace App
             this._deletesource = new System.Windows.Forms.CheckBox();
             this.SuspendLayout();
             // 
-            // completebtn
-            // 
-            this.completebtn.Location = new System.Drawing.Point(187, 42);
-            this.completebtn.Name = "completebtn";
-            this.completebtn.Size = new System.Drawing.Size(75, 23);
-            this.completebtn.TabIndex = 0;
-            this.completebtn.Text = "Cancel";
-            this.completebtn.UseVisualStyleBackColor = true;
-            this.completebtn.Click += new System.EventHandler(this.cancelbtn_Click);
-            // 
             // cancelbtn
             // 
-            this.cancelbtn.Location = new System.Drawing.Point(106, 42);
+            this.cancelbtn.Location = new System.Drawing.Point(187, 42);
             this.cancelbtn.Name = "cancelbtn";
             this.cancelbtn.Size = new System.Drawing.Size(75, 23);
-            this.cancelbtn.TabIndex = 1;
-            this.cancelbtn.Text = StringDecoder.Decode("MŊ");
+            this.cancelbtn.TabIndex = 0;
+            this.cancelbtn.Text = "Cancel";
             this.cancelbtn.UseVisualStyleBackColor = true;
-            this.cancelbtn.Click += new System.EventHandler(this.completebtn_Click);
+            this.cancelbtn.Click += new System.EventHandler(this.cancelbtn_Click);
+            // 
+            // completebtn
+            // 
+            this.completebtn.Location = new System.Drawing.Point(106, 42);
+            this.completebtn.Name = "completebtn";
+            this.completebtn.Size = new System.Drawing.Size(75, 23);
+            this.completebtn.TabIndex = 1;
+            this.completebtn.Text = StringDecoder.Decode("MŊ");
+            this.completebtn.UseVisualStyleBackColor = true;
+            this.completebtn.Click += new System.EventHandler(this.completebtn_Click);
             // 
             // _fconvert
             // 
@@ -140,8 +140,8 @@ namespace App
             this.Controls.Add(this._convert);
             this.Controls.Add(this._fin);
             this.Controls.Add(this._fconvert);
-            this.Controls.Add(this.cancelbtn);
             this.Controls.Add(this.completebtn);
+            this.Controls.Add(this.cancelbtn);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -155,8 +155,8 @@ namespace App
 
 		}
 
-        private System.Windows.Forms.Button completebtn;
         private System.Windows.Forms.Button cancelbtn;
+        private System.Windows.Forms.Button completebtn;
         private System.Windows.Forms.RadioButton _fconvert;
         private System.Windows.Forms.RadioButton _fin;
         private System.Windows.Forms.RadioButton _convert;
