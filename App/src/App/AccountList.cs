@@ -13,7 +13,7 @@ namespace App
             accounts = new ArrayList();
         }
 
-        public IEnumerator Settings
+        public IEnumerator Accounts
         {
             get
             {

@@ -24,7 +24,7 @@ namespace App
                 if (!Directory.Exists(cachedir))
                 {
                 	
-               		DirectoryInfo di = Directory.CreateDirectory(cachedir);
+               		Directory.CreateDirectory(cachedir);
                		
                 }
 

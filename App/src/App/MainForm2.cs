@@ -49,8 +49,8 @@ namespace App
         }
 
         private void OptionsButton_Click(object sender, EventArgs e) {
-            SettingsForm form1 = new SettingsForm();
-            form1.ShowDialog();
+            SettingsForm settingsForm = new SettingsForm();
+            settingsForm.ShowDialog();
         }
 
         private void UrlSearchButton_Click(object sender, EventArgs e) {
