@@ -10,8 +10,7 @@ namespace App
         {
             DataGrid grid = ( DataGrid )context.Grid;
             DataRowView row = ( DataRowView ) grid.Rows.IndexToDataSourceRow( context.Position.Row );
-            DataRowView owner = row;
-            if( owner == null )
+            if( row == null )
             {
                 return string.Empty;
             }

@@ -207,11 +207,11 @@ namespace App
 				_convertCount--;
 			}
 		}
-		void ConvertProgressChanged(object d, ConvertProgressEventArgs e)
+		void ConvertProgressChanged(object sender, ConvertProgressEventArgs e)
 		{
 			try
 			{
-				var converter = (VideoConverter2)d;
+				var converter = (VideoConverter2)sender;
 				if (converter.VideoDetails.Status == VideoInfo.VideoInfoStatus.CANCELED)
 				{
 					converter.Abort();
