@@ -1,5 +1,5 @@
 // Stand-in for the Vimeo API client library (namespace Vimeo.API), which no package registry
-// serves. It has only the members that 002_SVD/src/SVD/Exensions/Vimeo.cs calls, and asks the
+// serves. It has only the members that SVD/src/SVD/Exensions/Vimeo.cs calls, and asks the
 // Vimeo REST API (v2, JSON) over HTTP for a video's details and for a search.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Stand-in for the video sites that the site extensions of 002_SVD read (YouTube, Vimeo,
+"""Stand-in for the video sites that the site extensions of SVD read (YouTube, Vimeo,
 Dailymotion, Vine and the others in sites/). The real sites can't be reached here.
 
 It is an ordinary HTTP proxy: plain http requests come with their absolute URL, https ones through
