@@ -38,7 +38,7 @@ namespace SVD.Exensions {
 		public void GetFavicon() { }
 		public System.Collections.Generic.IEnumerable<VideoInfo> GetVideo(Uri url) {
 			// GET VIDEO
-			yield return getXtube(url);
+			yield return Get(url);
 		}
 		#endregion
 
@@ -46,7 +46,7 @@ namespace SVD.Exensions {
 		/// Returns the first result of the YouTube plug-in when the page embeds a YouTube player,
 		/// otherwise a direct .flv address, or null if neither is found.
 		/// </summary>
-		public VideoInfo getXtube(Uri url) {
+		public VideoInfo Get(Uri url) {
 			var webClient = new WebClient();
 			var str = webClient.DownloadString(url);
 			var regex1 = Regex.Escape("http://www.youtube.com/v/");
@@ -116,7 +116,7 @@ namespace SVD.Exensions {
 				foreach (Match match in matches0) {
 					// Matches are paths relative to the video folder, so the site prefix is added
 					// back before fetching.
-					yield return getXtube(new Uri(string.Format("http://www.clipchef.com/video/{0}", match.Value)));
+					yield return Get(new Uri(string.Format("http://www.clipchef.com/video/{0}", match.Value)));
 
 					// Same limit as elsewhere: count of zero or less never equals the index, so
 					// all matches are fetched.

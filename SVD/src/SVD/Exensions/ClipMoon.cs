@@ -101,12 +101,12 @@ namespace SVD.Exensions
         {
 
 
-           yield return getXtube(url);
+           yield return Get(url);
            
 
 
         }
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             
 
@@ -174,7 +174,7 @@ namespace SVD.Exensions
                     
                     // Each result costs one more page download, and it can yield null when that
                     // page has no key.
-                    yield return getXtube(new Uri(string.Format("http://www.clipmoon.com/videos/{0}",m.Value)));
+                    yield return Get(new Uri(string.Format("http://www.clipmoon.com/videos/{0}",m.Value)));
         
                     
                     i++;

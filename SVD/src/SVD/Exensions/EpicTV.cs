@@ -91,10 +91,10 @@ namespace SVD.Exensions
         /// </summary>
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             var web = new WebClient();
             var feed = web.DownloadString(url);

@@ -30,7 +30,7 @@ namespace SVD.Exensions
                 vi.VideoUrl = HttpUtility.UrlDecode(vi.VideoUrl);
                 string[] l9 = vi.VideoUrl.Split('|');
                 // Any of the four named qualities picks the part before '|'. Every other quality
-                // picks the part after it. Both parts come from the '|' form built in getXtube, so
+                // picks the part after it. Both parts come from the '|' form built in Get, so
                 // a value without '|' leaves only l9[0].
                 if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityMedium || Quality == VideoQuality.QualityLow || Quality == VideoQuality.QualityHigh)
                 {
@@ -85,10 +85,10 @@ namespace SVD.Exensions
 
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             WebClient wc = new WebClient();
             string html = wc.DownloadString(url);
@@ -136,7 +136,7 @@ namespace SVD.Exensions
                 {
                     // The match is the path after /videos/, so prefixing restores the full page
                     // address.
-                    yield return this.getXtube(new Uri(string.Format("http://www.funnyordie.com/videos/{0}", match.Value)));
+                    yield return this.Get(new Uri(string.Format("http://www.funnyordie.com/videos/{0}", match.Value)));
                     i++;
                     if (i == count)
                     {

@@ -95,7 +95,7 @@ namespace SVD.Exensions
         /// </summary>
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return this.getXtube(url);
+            yield return this.Get(url);
             yield break;
         }
 
@@ -104,7 +104,7 @@ namespace SVD.Exensions
         /// Downloads the page synchronously and reads values from meta content attributes; returns
         /// null unless a video link is present.
         /// </summary>
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             string html;
             using (WebClient wbc = new WebClient())
@@ -183,7 +183,7 @@ namespace SVD.Exensions
                     // Takes every third match, so 9 matches fetch indexes 0, 3 and 6.
                     for (int x = 0; x < mc.Count; x += 3)
                     {
-                        yield return this.getXtube(new Uri(string.Format("http://www.ign.com/videos/{0}", mc[x].Value)));
+                        yield return this.Get(new Uri(string.Format("http://www.ign.com/videos/{0}", mc[x].Value)));
                         vvvv++;
                         // Equality is tested only after an increment, so a count of 0 or less
                         // never stops the loop early.

@@ -91,14 +91,14 @@ namespace SVD.Exensions
         public IEnumerable<Extensions.VideoInfo> GetVideo(Uri url)
         {
             // Always yields exactly one item, which may be null when the page carries no metadata.
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
         /// <summary>
         /// Downloads the page synchronously and builds the VideoInfo from the JSON embedded in its
         /// data-metadata attribute.
         /// </summary>
-        public Extensions.VideoInfo getXtube(Uri url)
+        public Extensions.VideoInfo Get(Uri url)
         {
             string wcResponse;
             using (System.Net.WebClient wc = new System.Net.WebClient())
@@ -232,7 +232,7 @@ namespace SVD.Exensions
                 {
                     // Every result costs one more page download; a result page without metadata
                     // yields null here.
-                    yield return getXtube(new Uri(string.Format("http://www.msn.com/en-us/video/{0}", match.Value)));
+                    yield return Get(new Uri(string.Format("http://www.msn.com/en-us/video/{0}", match.Value)));
 
                     matchCounter++;
 

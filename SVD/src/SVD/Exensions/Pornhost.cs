@@ -25,7 +25,7 @@ namespace SVD.Exensions
         {
             try
             {
-                // The address stored by getXtube is already direct, so only URL-decoding is left
+                // The address stored by Get is already direct, so only URL-decoding is left
                 // to do here and Quality is not consulted.
                 vi.VideoUrl = HttpUtility.UrlDecode(vi.VideoUrl);
             }
@@ -72,10 +72,10 @@ namespace SVD.Exensions
 
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             WebClient wc = new WebClient();
             string html = wc.DownloadString(url);
@@ -121,7 +121,7 @@ namespace SVD.Exensions
                 {
                     // Each result opens one more page synchronously while the sequence is being
                     // enumerated.
-                    yield return this.getXtube(new Uri(string.Format("http://www.pornhost.com/{0}", match.Value)));
+                    yield return this.Get(new Uri(string.Format("http://www.pornhost.com/{0}", match.Value)));
                     i++;
                     if (i == count)
                     {

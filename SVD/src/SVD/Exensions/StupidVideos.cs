@@ -102,10 +102,10 @@ namespace SVD.Exensions
         /// </summary>
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             WebClient wc = new WebClient();
             string data = wc.DownloadString(url);
@@ -172,9 +172,9 @@ namespace SVD.Exensions
             foreach (Match m in matches)
             {
                 
-                // Each result triggers its own page download through getXtube, which returns null
+                // Each result triggers its own page download through Get, which returns null
                 // when the page has no videoID, so callers may get null items.
-                yield return getXtube(new Uri(string.Format("http://www.stupidvideos.com/video/{0}",m.Value)));
+                yield return Get(new Uri(string.Format("http://www.stupidvideos.com/video/{0}",m.Value)));
                 i++;
                 // Checked only after a yield, so count 0 or below never equals i and every match
                 // is returned; at least one item always comes out.

@@ -95,12 +95,12 @@ namespace SVD.Exensions
         /// </summary>
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return this.getXtube(url);
+            yield return this.Get(url);
             yield break;
         }
 
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             WebClient wbc = new WebClient();
             string html = wbc.DownloadString(url);
@@ -164,7 +164,7 @@ namespace SVD.Exensions
                     for (int x = 0; x < mc.Count; x += 2)
                     {
                         // The captured path is the talk's name, appended after "/talks/".
-                        yield return this.getXtube(new Uri(string.Format("http://www.ted.com/talks/{0}", mc[x].Value)));
+                        yield return this.Get(new Uri(string.Format("http://www.ted.com/talks/{0}", mc[x].Value)));
                         vvvv++;
                         if (count == vvvv)
                             break;

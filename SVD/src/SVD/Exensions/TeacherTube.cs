@@ -85,10 +85,10 @@ namespace SVD.Exensions
         /// </summary>
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             WebClient ws = new WebClient();
             // Downloads synchronously and uses WebClient's default encoding, so a network error

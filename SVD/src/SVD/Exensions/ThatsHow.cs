@@ -87,11 +87,11 @@ namespace SVD.Exensions
         {
             // This always yields exactly one item, and that item is null when the page has neither
             // a YouTube embed nor a /video/ link.
-            yield return getXtube(url);
+            yield return Get(url);
 
         }
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             WebClient _WebClient = new WebClient();
             string data = _WebClient.DownloadString(url);
@@ -166,7 +166,7 @@ namespace SVD.Exensions
                     {
                         // Each result downloads its own page lazily, only when the caller advances
                         // the enumeration.
-                        yield return getXtube(new Uri(string.Format("http://www.thatshow.com/video/{0}", match.Value)));
+                        yield return Get(new Uri(string.Format("http://www.thatshow.com/video/{0}", match.Value)));
                         i++;
                         if (count == i)
                             break;

@@ -100,10 +100,10 @@ namespace SVD.Exensions
 
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             WebClient _WebClient = new WebClient();
             string data = _WebClient.DownloadString(url);
@@ -146,7 +146,7 @@ namespace SVD.Exensions
                     {
                         // The id after "video_show/" ends at the closing quote of the href. Each
                         // result fetches its page as it is enumerated.
-                        yield return getXtube(new Uri(string.Format("http://www.videobash.com/video_show/{0}", match.Value)));
+                        yield return Get(new Uri(string.Format("http://www.videobash.com/video_show/{0}", match.Value)));
                         i++;
                         if (count == i)
                             break;

@@ -119,14 +119,14 @@ namespace SVD.Exensions
         /// <returns>Retrieves a list of urls.</returns>
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            yield return getXtube(url);
+            yield return Get(url);
         }
 
         /// <summary>
         /// Downloads the film page and extracts its title, description and video address with
         /// regular expressions. Any network failure is thrown to the caller.
         /// </summary>
-        public VideoInfo getXtube(Uri url)
+        public VideoInfo Get(Uri url)
         {
             //Extract video url from html source of a video page
             //http://www.Videojug.com/film/how-to-butterfly-stroke
@@ -181,7 +181,7 @@ namespace SVD.Exensions
                 // caller advances.
                 foreach (Match m in mc)
                 {
-                    yield return getXtube(new Uri(String.Format("http://www.videojug.com/film/{0}", m.Value)));
+                    yield return Get(new Uri(String.Format("http://www.videojug.com/film/{0}", m.Value)));
                     // Stops once count results have been yielded. A count of zero or less never
                     // matches, so all matches are returned.
                     if (count == ++i)

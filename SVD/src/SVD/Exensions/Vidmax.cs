@@ -71,10 +71,10 @@ namespace SVD.Exensions
 		public IEnumerable<VideoInfo> GetVideo(Uri url)
 		{
 			// Yields null when the page has no video meta tag, so callers must expect a null item.
-			yield return getXtube(url);
+			yield return Get(url);
 		}
 
-		public VideoInfo getXtube(Uri url)
+		public VideoInfo Get(Uri url)
 		{
 			string downloadPage;
 			using (WebClient wc = new WebClient())
@@ -154,7 +154,7 @@ namespace SVD.Exensions
 
 					// Each result costs one more page download, made only when the caller asks for
 					// the next item.
-					yield return getXtube(new Uri(string.Format("http://vidmax.com/video/{0}", m.Value)));
+					yield return Get(new Uri(string.Format("http://vidmax.com/video/{0}", m.Value)));
 
 					i++;
 					// Checked after the increment, so a count of 0 or below never matches and
