@@ -63,20 +63,20 @@ namespace SVD.Exensions {
                 // non-greedy and across lines; the braces are added back below so it parses as one
                 // JSON object. At this point VideoUrl holds the flashvars text from getCafe, not a
                 // link.
-                String i = "(?s)(?<=" + Regex.Escape("mediaData={") + ").+?(?=" + Regex.Escape("}&") + ")";
+                String dataPattern = "(?s)(?<=" + Regex.Escape("mediaData={") + ").+?(?=" + Regex.Escape("}&") + ")";
                 // If no mediaData block is found, the match is empty and this parses "{}", so both
                 // lookups below fail and VideoUrl keeps the flashvars text.
-                dynamic k = JsonConvert.DeserializeObject("{" + Regex.Match(vi.VideoUrl, i).Value + "}");
+                dynamic data = JsonConvert.DeserializeObject("{" + Regex.Match(vi.VideoUrl, dataPattern).Value + "}");
 
                 // The standard MP4 link is set first so it stays as the fallback when no
                 // high-definition entry exists; a missing key throws and is swallowed.
-                try { vi.VideoUrl = k.MP4.mediaURL.Value; }
+                try { vi.VideoUrl = data.MP4.mediaURL.Value; }
                 catch (Exception) { }
 
                 // Every quality other than these four keeps the standard MP4 link.
                 if(Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityMedium ||
                     Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh) {
-                    try { vi.VideoUrl = k.highDefinitionMP4.mediaURL.Value; }
+                    try { vi.VideoUrl = data.highDefinitionMP4.mediaURL.Value; }
                     catch (Exception) { }
                 }
 
@@ -160,29 +160,29 @@ namespace SVD.Exensions {
         /// <param name="count">Total Result to list</param>
         /// <returns>IEnumerable VideoInfo</returns>
         public IEnumerable<VideoInfo> Search(String query, int count) {
-            String k = "";
+            String page = "";
 
-            String l = "(?s)(?<=Catalog1-Submitter).+?(?=\")";
+            String pattern = "(?s)(?<=Catalog1-Submitter).+?(?=\")";
 
             try {
                 WebClient wc = new WebClient();
-                k = wc.DownloadString(String.Format("http://www.metacafe.com/topics/{0}", Uri.EscapeDataString(query)));
+                page = wc.DownloadString(String.Format("http://www.metacafe.com/topics/{0}", Uri.EscapeDataString(query)));
             }
             catch (Exception) {
                 throw;
             }
 
             // A page with no submitter markers yields nothing, not an error.
-            if (Regex.IsMatch(k, l)) {
+            if (Regex.IsMatch(page, pattern)) {
 
                 var i = 0;
 
-                foreach (Match m in Regex.Matches(k, l)) {
+                foreach (Match match in Regex.Matches(page, pattern)) {
 
                     // Each capture is the text after "Catalog1-Submitter" up to the next quote,
                     // used as the watch path.
-                    foreach (var d in this.getCafe(new Uri(String.Format("http://www.metacafe.com/watch/{0}", m.Value)))) {
-                        yield return d;
+                    foreach (var video in this.getCafe(new Uri(String.Format("http://www.metacafe.com/watch/{0}", match.Value)))) {
+                        yield return video;
 
                         // Counting happens per yielded video rather than per match, because one
                         // watch page can yield several results through the YouTube plug-in.
@@ -202,7 +202,7 @@ namespace SVD.Exensions {
         /// <param name="url">Url to Process.</param>
         /// <returns>VideoInfo Enumarable: Extension interface used.</returns>
         public IEnumerable<VideoInfo> GetVideo(Uri url) {
-            foreach (var d in this.getCafe(url)) { yield return d; }
+            foreach (var video in this.getCafe(url)) { yield return video; }
         }
 
         /// <summary>
@@ -212,33 +212,33 @@ namespace SVD.Exensions {
         /// <returns>VideoInfo Enumarable</returns>
         private IEnumerable<VideoInfo> getCafe(Uri url) {
 
-            String k;
+            String html;
             using (WebClient wc = new WebClient())
-                k = wc.DownloadString(url);
+                html = wc.DownloadString(url);
 
             // Unescaping the whole page is needed because the flashvars value is percent-encoded;
             // the title and description are unescaped with it.
-            var d = System.Uri.UnescapeDataString(k);
+            var page = System.Uri.UnescapeDataString(html);
 
-            String l = "(?s)(?<=name=\"flashvars\" value=\").+?(?=/>)";
-            String m = "(?s)(?<=youtube.com/embed/).+?(?=\")";
-            String nm = "(?s)(?<=<title>).+?(?=</title>)";
-            String w = "(?s)(?<=description\" content=\").+?(?=\")";
+            String flashvarsPattern = "(?s)(?<=name=\"flashvars\" value=\").+?(?=/>)";
+            String youtubePattern = "(?s)(?<=youtube.com/embed/).+?(?=\")";
+            String titlePattern = "(?s)(?<=<title>).+?(?=</title>)";
+            String descPattern = "(?s)(?<=description\" content=\").+?(?=\")";
 
             // Flashvars take precedence over an embedded YouTube player; a page with neither
             // yields no result.
-            if (Regex.IsMatch(d, l)) {
+            if (Regex.IsMatch(page, flashvarsPattern)) {
                 // The raw flashvars text is handed on as the video link; GetVideo(VideoInfo) later
                 // extracts the real MP4 link from it.
-                yield return new VideoInfo(this, Regex.Match(d, nm).Value, "", url,
-                    Regex.Match(d, w).Value, Regex.Match(d, l).Value);
+                yield return new VideoInfo(this, Regex.Match(page, titlePattern).Value, "", url,
+                    Regex.Match(page, descPattern).Value, Regex.Match(page, flashvarsPattern).Value);
             }
-            else if (Regex.IsMatch(d, m)) {
-                var i = new YouTube();
+            else if (Regex.IsMatch(page, youtubePattern)) {
+                var youtube = new YouTube();
 
-                foreach (VideoInfo b in i.GetVideo(new Uri(String.Format("https://www.youtube.com/watch?v={0}",
-                    Regex.Match(d, m).Value)))) {
-                    yield return b;
+                foreach (VideoInfo video in youtube.GetVideo(new Uri(String.Format("https://www.youtube.com/watch?v={0}",
+                    Regex.Match(page, youtubePattern).Value)))) {
+                    yield return video;
                 }
             }
         }
