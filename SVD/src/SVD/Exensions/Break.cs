@@ -189,9 +189,9 @@ namespace SVD.Exensions
                 var i = 0;
                 // Every result fetches its own page; null entries are yielded for pages without an
                 // embed link and still count toward the limit.
-                foreach ( var match in mc )
+                foreach ( Match match in mc )
                 {
-                    yield return this.getBreak(new Uri(string.Format("http://www.break.com/video{0}", ((Match)match).Value)));
+                    yield return this.getBreak(new Uri(string.Format("http://www.break.com/video{0}", match.Value)));
                     i++;
                     // Equality check: a count of zero or less never stops early, so all matches
                     // are returned.

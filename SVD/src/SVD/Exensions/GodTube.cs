@@ -131,7 +131,7 @@ namespace SVD.Exensions
                 {
                     // Escape makes the ? and dots in the watch address literal; without it "?v="
                     // would be read as an optional slash.
-                    videoRegex = videoRegex = (
+                    videoRegex = (
                         @"(?s)(?<=" +
                         Regex.Escape("property=\"og:url\" content=\"http://www.godtube.com/watch/?v=")
                         + @").+?(?=\"")");

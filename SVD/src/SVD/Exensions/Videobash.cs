@@ -118,9 +118,7 @@ namespace SVD.Exensions
             // an empty string, because Match.Value is empty on no match.
             if (Regex.IsMatch(data, strFile))
             {
-                // No encoding string is supplied for this site.
-                var enc = "";
-                return new VideoInfo(this, HttpUtility.HtmlDecode(Regex.Match(data, title).Value), enc,
+                return new VideoInfo(this, HttpUtility.HtmlDecode(Regex.Match(data, title).Value), "",
                              url, HttpUtility.HtmlDecode(Regex.Match(data, description).Value),
                              "http://" + HttpUtility.HtmlDecode(Regex.Match(data, strFile).Value)
                              );

@@ -134,9 +134,9 @@ namespace SVD.Exensions
             var html = wc.DownloadString(url);
             // Takes the value after "file=" up to the next double quote as the playable video
             // address. The VideoInfo is created only when this pattern matches.
-            string pattern1 = @"(?s)(?<=file=).+?(?=\"")"; ;
+            string pattern1 = @"(?s)(?<=file=).+?(?=\"")";
             string pattern2 = @"(?s)(?<=<title>).+?(?=<)";
-            string pattern3 = @"(?s)(?<=description\"" content=\"").+?(?=\"")"; ;
+            string pattern3 = @"(?s)(?<=description\"" content=\"").+?(?=\"")";
             if (Regex.IsMatch(html, pattern1))
             {
                 // The title and description are taken from the first match of their patterns. If

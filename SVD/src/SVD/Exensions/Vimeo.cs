@@ -36,7 +36,7 @@ namespace SVD.Exensions
         {
             using (WebClient _WebClient = new WebClient())
             {
-                string _VimeoVideoConfig = _VimeoVideoConfig = _WebClient.DownloadString(string.Format(@"http://player.vimeo.com/video/{0}/config", vi.id));
+                string _VimeoVideoConfig = _WebClient.DownloadString(string.Format(@"http://player.vimeo.com/video/{0}/config", vi.id));
                 // The result is dynamic, so a missing request, files or h264 object only shows up
                 // as a runtime failure on member access.
                 dynamic _vimeoVideoData = JsonConvert.DeserializeObject(_VimeoVideoConfig);
@@ -126,8 +126,6 @@ namespace SVD.Exensions
         /// </summary>
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            List<VideoInfo> vis = new List<VideoInfo>();
-
             Video video = null;
             string videoID = "";
             try
