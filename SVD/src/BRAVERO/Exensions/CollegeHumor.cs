@@ -102,13 +102,13 @@ namespace BRAVERO.Exensions
                     // The same client is reused, and str is overwritten with the JSON body, so the
                     // page HTML is gone after this line.
                     str = wcColHum.DownloadString(string.Format("http://www.collegehumor.com/moogaloop/video/{0}.json", Regex.Match(str, strRegex).Value));
-                    dynamic jsoMedium = JsonConvert.DeserializeObject(str);
+                    dynamic json = JsonConvert.DeserializeObject(str);
                     // A non-null externalId means the clip is hosted on YouTube, so it is handed
                     // to that handler instead of reading the webm and mp4 fields.
-                    if (jsoMedium.video.externalId != null)
+                    if (json.video.externalId != null)
                     {
                         YouTube _YouTube = new YouTube();
-                        foreach (VideoInfo VI in _YouTube.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}", jsoMedium.video.externalId))))
+                        foreach (VideoInfo VI in _YouTube.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}", json.video.externalId))))
                         {
                             return VI;
                         }
@@ -117,21 +117,21 @@ namespace BRAVERO.Exensions
                     {
                         // Webm low quality is the fallback for any Quality value not matched
                         // below. Low maps to webm high, so each level picks a different file.
-                        string strVideoUrl = jsoMedium.video.webm.low_quality.Value;
+                        string strVideoUrl = json.video.webm.low_quality.Value;
                         if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.Quality720P || Quality == VideoQuality.QualityHigh)
                         {
-                            strVideoUrl = jsoMedium.video.mp4.high_quality.Value;
+                            strVideoUrl = json.video.mp4.high_quality.Value;
                         }
                         else if (Quality == VideoQuality.QualityMedium || Quality == VideoQuality.Quality480P)
                         {
-                            strVideoUrl = jsoMedium.video.mp4.low_quality.Value;
+                            strVideoUrl = json.video.mp4.low_quality.Value;
                         }
                         else if (Quality == VideoQuality.QualityLow)
                         {
-                            strVideoUrl = jsoMedium.video.webm.high_quality.Value;
+                            strVideoUrl = json.video.webm.high_quality.Value;
                         }
 
-                        return new VideoInfo(this, jsoMedium.video.title.Value, string.Empty, url, jsoMedium.video.description.Value, strVideoUrl);
+                        return new VideoInfo(this, json.video.title.Value, string.Empty, url, json.video.description.Value, strVideoUrl);
                     }
                 }
             }

@@ -67,8 +67,7 @@ namespace BRAVERO.Exensions
 
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            var d = getLeak(url);
-            foreach (var item in d)
+            foreach (var item in getLeak(url))
             {
                 yield return item;
             }
@@ -76,9 +75,9 @@ namespace BRAVERO.Exensions
         private IEnumerable<VideoInfo> getLeak(Uri url)
         {
 
-            string getPageData;
+            string page;
             using (WebClient webClient = new WebClient())
-                getPageData = webClient.DownloadString(url);
+                page = webClient.DownloadString(url);
 
             // Lookarounds keep only the address between `file: "` and the following `",`; (?s)
             // lets a match run across line breaks, and the lazy .+? stops at the first closing
@@ -90,14 +89,14 @@ namespace BRAVERO.Exensions
             string RegxDescr = "(?s)(?<=description\" content=\").+?(?=\">)";
             // A direct clip takes precedence, so a page holding both a clip and a YouTube embed
             // yields only its own clip; a page with neither yields nothing.
-            if (Regex.IsMatch(getPageData, Regx))
-                yield return new VideoInfo(this, Regex.Match(getPageData, RegxTitle).Value, "", url, Regex.Match(getPageData, RegxDescr).Value, Regex.Match(getPageData, Regx).Value);
-            else if (Regex.IsMatch(getPageData, RegxYTnew))
+            if (Regex.IsMatch(page, Regx))
+                yield return new VideoInfo(this, Regex.Match(page, RegxTitle).Value, "", url, Regex.Match(page, RegxDescr).Value, Regex.Match(page, Regx).Value);
+            else if (Regex.IsMatch(page, RegxYTnew))
             {
-                YouTube item = new YouTube();
+                YouTube youtube = new YouTube();
                 // Embedded clips are rebuilt as a watch address and handed to the YouTube
                 // extension, whose results pass through unchanged.
-                foreach (VideoInfo info in item.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}", Regex.Match(getPageData, RegxYTnew).Value))))
+                foreach (VideoInfo info in youtube.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}", Regex.Match(page, RegxYTnew).Value))))
                 {
                     yield return info;
                 }
@@ -139,24 +138,24 @@ namespace BRAVERO.Exensions
       
         public IEnumerable<VideoInfo> Search(string query, int count)
         {
-            MatchCollection searchl = null;
+            MatchCollection matches = null;
             try
             {
                 WebClient webClient = new WebClient();
-                string getPageData = webClient.DownloadString(string.Format("http://www.liveleak.com/browse?q={0}", HttpUtility.UrlEncode(query)));
+                string page = webClient.DownloadString(string.Format("http://www.liveleak.com/browse?q={0}", HttpUtility.UrlEncode(query)));
                 // Each result id is the text between "item_li_" and the next quote.
                 string Regx1 = "(?s)(?<=item_li_).+?(?=\")";
-                if (Regex.IsMatch(getPageData, Regx1))
-                    searchl = Regex.Matches(getPageData, Regx1);
+                if (Regex.IsMatch(page, Regx1))
+                    matches = Regex.Matches(page, Regx1);
             }
             catch (Exception)
             {
                 throw;
             }
-            if (searchl != null)
+            if (matches != null)
             {
                 int c = 0;
-                foreach (Match m in searchl)
+                foreach (Match m in matches)
                 {
                     // Every search hit costs one more page download; a hit whose page holds no
                     // clip yields nothing but still counts toward the limit.

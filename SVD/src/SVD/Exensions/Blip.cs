@@ -30,17 +30,17 @@ namespace SVD.Exensions {
 			#region AddLog
 
 			try {
-				string regex1;
+				string page;
 				// At this point VideoUrl holds the posts id stored by Get, not a full address; the
 				// player is asked for the real media address.
 				using (var webClient = new WebClient())
-					regex1 = webClient.DownloadString("http://blip.tv/players/standard?no_wrap=1&id=" + vi.VideoUrl);
+					page = webClient.DownloadString("http://blip.tv/players/standard?no_wrap=1&id=" + vi.VideoUrl);
 
 
 				string pattern1HD = "(?s)(?<=\"mediaUrl\":\").+?(?=\")";
 				// If the player reply has no mediaUrl, VideoUrl keeps the bare id unchanged.
-				if (Regex.IsMatch(regex1, pattern1HD)) {
-					vi.VideoUrl = Regex.Match(regex1, pattern1HD).Value + "?showplayer=20140930169447120141211175039";
+				if (Regex.IsMatch(page, pattern1HD)) {
+					vi.VideoUrl = Regex.Match(page, pattern1HD).Value + "?showplayer=20140930169447120141211175039";
 				}
 
 			}
@@ -78,15 +78,15 @@ namespace SVD.Exensions {
 		/// </summary>
 		private VideoInfo Get(Uri url) {
 			var webClient = new WebClient();
-			var regex1 = webClient.DownloadString(url);
+			var page = webClient.DownloadString(url);
 			var pattern2HD = "(?s)(?<=data-posts-id=\").+?(?=\")";
 			var pattern3HD = "(?s)(?<=data-episode-title=\").+?(?=\")";
 			var pattern4HD = "(?s)(?<=description\" content=\").+?(?=\")";
 			// A page without a posts id is treated as not a video and gives null.
-			if (Regex.IsMatch(regex1, pattern2HD)) {
-				var title = HttpUtility.HtmlDecode(Regex.Match(regex1, pattern3HD).Value);
-				var strDesc = HttpUtility.HtmlDecode(Regex.Match(regex1, pattern4HD).Value);
-				return new VideoInfo(this, title, string.Empty, url, strDesc, Regex.Match(regex1, pattern2HD).Value);
+			if (Regex.IsMatch(page, pattern2HD)) {
+				var title = HttpUtility.HtmlDecode(Regex.Match(page, pattern3HD).Value);
+				var strDesc = HttpUtility.HtmlDecode(Regex.Match(page, pattern4HD).Value);
+				return new VideoInfo(this, title, string.Empty, url, strDesc, Regex.Match(page, pattern2HD).Value);
 			}
 			return null;
 		}
@@ -102,18 +102,18 @@ namespace SVD.Exensions {
 				var adress = string.Format("http://blip.tv/search?q={0}",HttpUtility.UrlEncode(query));
 				var webClient = new WebClient();
 				webClient.Headers.Add("user-agent", "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/39.0.2171.65 Safari/537.36");
-				var urlCost = webClient.DownloadString(new Uri(adress));
+				var page = webClient.DownloadString(new Uri(adress));
 				// Keeps only the text from the first episodeResults marker onward so that links
 				// above it are not matched; a page without the marker has no results.
-				if (urlCost.IndexOf("episodeResults") < 0)
+				if (page.IndexOf("episodeResults") < 0)
 					yield break;
-				urlCost = urlCost.Substring(urlCost.IndexOf("episodeResults"), urlCost.Length - urlCost.IndexOf("episodeResults"));
+				page = page.Substring(page.IndexOf("episodeResults"), page.Length - page.IndexOf("episodeResults"));
 
 				var pattern0 = Regex.Escape("<a href=\"/");
 				string pattern1HD = "(?s)(?<=" + pattern0 + ").+?(?=\")";
 
-				if (Regex.IsMatch(urlCost, pattern1HD)) {
-					matches0 = Regex.Matches(urlCost, pattern1HD);
+				if (Regex.IsMatch(page, pattern1HD)) {
+					matches0 = Regex.Matches(page, pattern1HD);
 				}
 			} catch (Exception ex) {
 							throw;
@@ -123,7 +123,7 @@ namespace SVD.Exensions {
 
 			// Get runs lazily, one page download per result, as the caller enumerates.
 			if (matches0 != null) {
-				var index = (int) 0;
+				var index = 0;
 				foreach (Match match in matches0) {
 					VideoInfo info = Get(new Uri(string.Format("http://blip.tv/{0}", match.Value)));
 					// Get may return null, and that null is yielded as an item.

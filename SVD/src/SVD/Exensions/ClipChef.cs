@@ -60,8 +60,8 @@ namespace SVD.Exensions {
 					var youtube = new YouTube();
 					// Only the first item is used; if the YouTube plug-in yields nothing, the loop
 					// ends and the method falls through to null.
-					foreach (var extension in youtube.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}",Regex.Match(str, pattern2).Value)))) 	{
-						return extension;
+					foreach (var video in youtube.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}",Regex.Match(str, pattern2).Value)))) 	{
+						return video;
 					}
 				}else
 				{
@@ -112,7 +112,7 @@ namespace SVD.Exensions {
 			#endregion
 
 			if (matches0 != null) {
-				var index = (int) 0;
+				var index = 0;
 				foreach (Match match in matches0) {
 					// Matches are paths relative to the video folder, so the site prefix is added
 					// back before fetching.

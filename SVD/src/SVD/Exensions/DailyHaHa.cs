@@ -122,13 +122,13 @@ namespace SVD.Exensions
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://www.dailyhaha.com/search/");
                 request.Method = "POST";
                 string postData = string.Format("searchwords={0}&sec=4&timepost=0&words=0&Submit=Submit", HttpUtility.UrlEncode(query));
-                byte[] byte1 = Encoding.UTF8.GetBytes(postData);
+                byte[] bytes = Encoding.UTF8.GetBytes(postData);
                 request.ContentType = "application/x-www-form-urlencoded";
                 // ContentLength must equal the UTF-8 byte count, not the string length, or the
                 // request body is cut short or rejected.
-                request.ContentLength = byte1.Length;
+                request.ContentLength = bytes.Length;
                 Stream stream = request.GetRequestStream();
-                stream.Write(byte1, 0, byte1.Length);
+                stream.Write(bytes, 0, bytes.Length);
                 stream.Close();
                 System.Net.WebResponse response = request.GetResponse();
                 System.Console.WriteLine(((HttpWebResponse)response).StatusDescription);

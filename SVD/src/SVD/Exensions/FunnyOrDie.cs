@@ -28,18 +28,18 @@ namespace SVD.Exensions
                 // Decode first because the joined value may arrive URL-encoded, and the split
                 // depends on seeing a literal '|'.
                 vi.VideoUrl = HttpUtility.UrlDecode(vi.VideoUrl);
-                string[] l9 = vi.VideoUrl.Split('|');
+                string[] parts = vi.VideoUrl.Split('|');
                 // Any of the four named qualities picks the part before '|'. Every other quality
                 // picks the part after it. Both parts come from the '|' form built in Get, so
-                // a value without '|' leaves only l9[0].
+                // a value without '|' leaves only parts[0].
                 if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityMedium || Quality == VideoQuality.QualityLow || Quality == VideoQuality.QualityHigh)
                 {
-                    vi.VideoUrl = l9[0];
+                    vi.VideoUrl = parts[0];
                     return;
                 }
                 else
                 {
-                    vi.VideoUrl = l9[1];
+                    vi.VideoUrl = parts[1];
                 }
             }
             catch (Exception)

@@ -156,8 +156,8 @@ namespace SVD.Exensions
                 patt = @"(?s)(?<=" + Regex.Escape("a.videoLinkEmbed.videoVimeo-") + ").+?(?=" + Regex.Escape("\"") + ")";
                 if (Regex.IsMatch(feed, patt))
                 {
-                    var yt = new Vimeo();
-                    foreach (var item in yt.GetVideo(new Uri(String.Format("https://vimeo.com/{0}", Regex.Match(feed, patt).Value))))
+                    var vimeo = new Vimeo();
+                    foreach (var item in vimeo.GetVideo(new Uri(String.Format("https://vimeo.com/{0}", Regex.Match(feed, patt).Value))))
                     {
                         return item;
                     }
@@ -169,8 +169,8 @@ namespace SVD.Exensions
                     patt = @"(?s)(?<=" + Regex.Escape("<iframe src=\"http://www.epictv.com/") + ").+?(?=" + Regex.Escape("\"") + ")";
                     if (Regex.IsMatch(feed, patt))
                     {
-                        var yt = new SVD.Exensions.EpicTV();
-                        foreach (var item in yt.GetVideo(new Uri(String.Format("http://www.epictv.com/{0}", Regex.Match(feed, patt).Value))))
+                        var epicTV = new EpicTV();
+                        foreach (var item in epicTV.GetVideo(new Uri(String.Format("http://www.epictv.com/{0}", Regex.Match(feed, patt).Value))))
                         {
                             return item;
                         }

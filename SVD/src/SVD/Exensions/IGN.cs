@@ -179,15 +179,15 @@ namespace SVD.Exensions
                 if (Regex.IsMatch(html, re1))
                 {
                     MatchCollection mc = Regex.Matches(html, re1);
-                    int vvvv = 0;
+                    int found = 0;
                     // Takes every third match, so 9 matches fetch indexes 0, 3 and 6.
                     for (int x = 0; x < mc.Count; x += 3)
                     {
                         yield return this.Get(new Uri(string.Format("http://www.ign.com/videos/{0}", mc[x].Value)));
-                        vvvv++;
+                        found++;
                         // Equality is tested only after an increment, so a count of 0 or less
                         // never stops the loop early.
-                        if (count == vvvv)
+                        if (count == found)
                             break;
                     }
 

@@ -114,7 +114,7 @@ namespace SVD.Exensions
                 dynamic obj = Newtonsoft.Json.JsonConvert.DeserializeObject(System.Web.HttpUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Match(wcResponse, pattern).Value));
                 // The first entry of videoFiles is the default link, kept whenever no quality
                 // branch matches or the chosen index is missing.
-                string jsonQuality = obj.videoFiles[0].url.Value;
+                string videoUrl = obj.videoFiles[0].url.Value;
 
                 // Each quality maps to a fixed position in videoFiles, for example QualityHigh or 1080
                 // reads index 4 and 720 reads index 3. If that position is absent, the exception
@@ -125,37 +125,37 @@ namespace SVD.Exensions
                     //1080
                     if (Quality == Extensions.VideoQuality.QualityHigh || Quality == Extensions.VideoQuality.Quality1080P || Quality == Extensions.VideoQuality.Quality1080P)
                     {
-                        jsonQuality = obj.videoFiles[4].url.Value;
+                        videoUrl = obj.videoFiles[4].url.Value;
                     }
                     //720
                     else if (Quality == Extensions.VideoQuality.QualityHigh || Quality == Extensions.VideoQuality.Quality720P)
                     {
-                        jsonQuality = obj.videoFiles[3].url.Value;
+                        videoUrl = obj.videoFiles[3].url.Value;
                     }
                     //480
                     else if (Quality == Extensions.VideoQuality.QualityHigh || Quality == Extensions.VideoQuality.Quality480P)
                     {
-                        jsonQuality = obj.videoFiles[0].url.Value;
+                        videoUrl = obj.videoFiles[0].url.Value;
                     }
                     //240
                     else if (Quality == Extensions.VideoQuality.QualityMedium || Quality == Extensions.VideoQuality.Quality240P || Quality == Extensions.VideoQuality.Quality240P)
                     {
-                        jsonQuality = obj.videoFiles[5].url.Value;
+                        videoUrl = obj.videoFiles[5].url.Value;
                     }
                     //180
                     else if (Quality == Extensions.VideoQuality.QualityMedium || Quality == Extensions.VideoQuality.Quality144P)
                     {
-                        jsonQuality = obj.videoFiles[2].url.Value;
+                        videoUrl = obj.videoFiles[2].url.Value;
                     }
                     //104
                     else if (Quality == Extensions.VideoQuality.QualityLow || Quality == Extensions.VideoQuality.QualityLow)
                     {
-                        jsonQuality = obj.videoFiles[1].url.Value;
+                        videoUrl = obj.videoFiles[1].url.Value;
                     }
                     //90
                     else if (Quality == Extensions.VideoQuality.QualityLow || Quality == Extensions.VideoQuality.Unknown)
                     {
-                        jsonQuality = obj.videoFiles[6].url.Value;
+                        videoUrl = obj.videoFiles[6].url.Value;
                     }
                 }
                 catch (Exception)
@@ -166,7 +166,7 @@ namespace SVD.Exensions
 
                 // Title and description come straight from the metadata JSON; the page URL is
                 // passed along with the chosen stream link.
-                return new Extensions.VideoInfo(this, obj.title.Value, "", url, obj.description.Value, jsonQuality);
+                return new Extensions.VideoInfo(this, obj.title.Value, "", url, obj.description.Value, videoUrl);
             }
 
             // Pages without a data-metadata attribute yield null instead of a VideoInfo.

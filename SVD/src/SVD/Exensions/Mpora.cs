@@ -30,19 +30,19 @@ namespace SVD.Exensions
 				string jsonDataRegex = "(?s)(?<=" + Regex.Escape("{\"autoplay\"") + ").+?(?=" + Regex.Escape("}})") + ")";
 				// The lookarounds drop the matched delimiters, so both prefix and a closing "}}"
 				// are added back to rebuild a parseable JSON object.
-				dynamic dataString = JsonConvert.DeserializeObject("{\"autoplay\"" + Regex.Match(videoString, jsonDataRegex).Value + "}}");
+				dynamic data = JsonConvert.DeserializeObject("{\"autoplay\"" + Regex.Match(videoString, jsonDataRegex).Value + "}}");
 				// The mobile encoding is the default for any quality not tested below, so it is
 				// set first and then overwritten.
-				vi.VideoUrl = dataString.video.encodings.mobile.sources[0].src.Value;
+				vi.VideoUrl = data.video.encodings.mobile.sources[0].src.Value;
 				// All four higher qualities share the single hd encoding; each branch reads the
 				// first source only.
 				if (Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh || Quality == VideoQuality.QualityHigh)
 				{
-					vi.VideoUrl = dataString.video.encodings.hd.sources[0].src.Value;
+					vi.VideoUrl = data.video.encodings.hd.sources[0].src.Value;
 				}
 				else if (Quality == VideoQuality.QualityMedium || Quality == VideoQuality.QualityLow || Quality == VideoQuality.QualityLow)
 				{
-					vi.VideoUrl = dataString.video.encodings.sd.sources[0].src.Value;
+					vi.VideoUrl = data.video.encodings.sd.sources[0].src.Value;
 				}
 			}
 			catch (Exception)
@@ -151,16 +151,16 @@ namespace SVD.Exensions
        
         public IEnumerable<VideoInfo> Search(string query, int count)
         {
-            string collection = "";
+            string page = "";
             MatchCollection matches = null;
             try
             {
                 WebClient wc = new WebClient();
-                collection = wc.DownloadString(string.Format("http://mpora.com/search/videos?q={0}", HttpUtility.UrlEncode(query)));
+                page = wc.DownloadString(string.Format("http://mpora.com/search/videos?q={0}", HttpUtility.UrlEncode(query)));
                 string embedRegex = "(?s)(?<=" + Regex.Escape("<a href=\"/videos/") + ").+?(?=\")";
-                if (Regex.IsMatch(collection, embedRegex))
+                if (Regex.IsMatch(page, embedRegex))
                 {
-                    matches = Regex.Matches(collection, embedRegex);
+                    matches = Regex.Matches(page, embedRegex);
                      
                 }
               

@@ -109,11 +109,11 @@ namespace SVD.Exensions
             string data = _WebClient.DownloadString(url);
             // The YouTube id ends at the next single quote, so it is taken from a single-quoted
             // string in the page.
-            string strParameters = @"(?s)(?<=" + Regex.Escape(@"https://www.youtube.com/watch?v=") + ").+?(?=" + Regex.Escape(@"'") + ")";
-            if (Regex.IsMatch(data, strParameters))
+            string pattern = @"(?s)(?<=" + Regex.Escape(@"https://www.youtube.com/watch?v=") + ").+?(?=" + Regex.Escape(@"'") + ")";
+            if (Regex.IsMatch(data, pattern))
             {
                 YouTube yt = new YouTube();
-                foreach (var video in yt.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}", Regex.Match(data, strParameters).Value))))
+                foreach (var video in yt.GetVideo(new Uri(string.Format("https://www.youtube.com/watch?v={0}", Regex.Match(data, pattern).Value))))
                 {
                     // Only the first video from the YouTube handler is used. A Vimeo embed is not
                     // checked once a YouTube link has matched.
@@ -122,12 +122,12 @@ namespace SVD.Exensions
             }
             else
             {
-                strParameters = @"(?s)(?<=" + Regex.Escape(@"http://vimeo.com/moogaloop.swf?clip_id=") + ").+?(?=" + Regex.Escape(@"""") + ")";
-                if (Regex.IsMatch(data, strParameters))
+                pattern = @"(?s)(?<=" + Regex.Escape(@"http://vimeo.com/moogaloop.swf?clip_id=") + ").+?(?=" + Regex.Escape(@"""") + ")";
+                if (Regex.IsMatch(data, pattern))
                 {
 
                     Vimeo vm = new Vimeo();
-                    foreach (var video in vm.GetVideo(new Uri(string.Format("https://vimeo.com/{0}", Regex.Match(data, strParameters).Value))))
+                    foreach (var video in vm.GetVideo(new Uri(string.Format("https://vimeo.com/{0}", Regex.Match(data, pattern).Value))))
                     {
                         return video;
                     }

@@ -159,14 +159,14 @@ namespace SVD.Exensions
                 if (Regex.IsMatch(html, re1))
                 {
                     MatchCollection mc = Regex.Matches(html, re1);
-                    int vvvv = 0;
+                    int found = 0;
                     // Takes every second match, so 6 matches fetch indexes 0, 2 and 4.
                     for (int x = 0; x < mc.Count; x += 2)
                     {
                         // The captured path is the talk's name, appended after "/talks/".
                         yield return this.Get(new Uri(string.Format("http://www.ted.com/talks/{0}", mc[x].Value)));
-                        vvvv++;
-                        if (count == vvvv)
+                        found++;
+                        if (count == found)
                             break;
                     }
 

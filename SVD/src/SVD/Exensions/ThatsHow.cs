@@ -112,14 +112,14 @@ namespace SVD.Exensions
                 YTparams = @"(?s)(?<=" + Regex.Escape("http://www.thatshow.com/video/") + ").+?(?=" + Regex.Escape("/") + ")";
                 // The text of the bookmark_text span ends at the next "<" and goes in the
                 // constructor slot where Videobash passes the page title.
-                string streamUrl = @"(?s)(?<=" + Regex.Escape(@"<span class=""bookmark_text"">") + ").+?(?=<)";
+                string titlePattern = @"(?s)(?<=" + Regex.Escape(@"<span class=""bookmark_text"">") + ").+?(?=<)";
                 // The description meta content ends at the next double quote, so an encoded quote
                 // stays intact until HtmlDecode turns it back into a character.
                 string description = @"(?s)(?<=description"" content=""" + ").+?(?=\")";
                 if (Regex.IsMatch(data, YTparams))
                 {
 
-                    return new VideoInfo(this, HttpUtility.HtmlDecode(Regex.Match(data, streamUrl).Value), "",
+                    return new VideoInfo(this, HttpUtility.HtmlDecode(Regex.Match(data, titlePattern).Value), "",
                                  url, HttpUtility.HtmlDecode(Regex.Match(data, description).Value),
                                  string.Format("http://www.thatshow.com/flvideo/{0}.flv", Regex.Match(data, YTparams).Value)
                                  );

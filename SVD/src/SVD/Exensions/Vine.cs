@@ -39,7 +39,6 @@ namespace SVD.Exensions
 
         public async Task GetVideo(VideoInfo vi)
         {
-            var i = true;
             try
             {
             }
@@ -100,7 +99,7 @@ namespace SVD.Exensions
 
         public IEnumerable<VideoInfo> GetVideo(Uri url)
         {
-            var favoriteUrl = "";
+            var postUrl = "";
             try
             {
                 string pageHTML;
@@ -109,10 +108,10 @@ namespace SVD.Exensions
                 // The pattern takes the text after postIdStr": " up to the next ", so the id must
                 // be a quoted value followed by a comma; (?s) lets it span line breaks.
                 var pagePattern = @"(?s)(?<=postIdStr"": "").+?(?="",)";
-                // With no match favoriteUrl stays empty, and getVines is then called with an empty
+                // With no match postUrl stays empty, and getVines is then called with an empty
                 // address instead of stopping here.
                 if (System.Text.RegularExpressions.Regex.IsMatch(pageHTML, pagePattern))
-                    favoriteUrl = string.Format("https://api.vineapp.com/timelines/posts/{0}", System.Text.RegularExpressions.Regex.Match(pageHTML, pagePattern).Value);
+                    postUrl = string.Format("https://api.vineapp.com/timelines/posts/{0}", System.Text.RegularExpressions.Regex.Match(pageHTML, pagePattern).Value);
             }
             catch (Exception)
             {
@@ -120,9 +119,9 @@ namespace SVD.Exensions
             }
             // Iterator method: neither the page download nor the API call runs until the caller
             // starts enumerating the result.
-            foreach (var i in getVines(favoriteUrl))
+            foreach (var video in getVines(postUrl))
             {
-                yield return i;
+                yield return video;
             }
 
         }
@@ -138,9 +137,9 @@ namespace SVD.Exensions
             {
                 throw;
             }
-            foreach (var i in getVines(searchUrl))
+            foreach (var video in getVines(searchUrl))
             {
-                yield return i;
+                yield return video;
             }
 
         }

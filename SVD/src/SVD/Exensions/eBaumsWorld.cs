@@ -20,12 +20,12 @@ namespace SVD.Exensions
             {
                 var req = new WebClient();
                 req.Headers.Add("user-agent", "Mozilla/5.0 (Windows NT 6.1; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/39.0.2171.65 Safari/537.36");
-                var VidRequest = req.DownloadString(vi.VideoUrl);
-                dynamic Obj1 = SelriRex.DynamicXml.Parse(VidRequest);
+                var player = req.DownloadString(vi.VideoUrl);
+                dynamic xml = SelriRex.DynamicXml.Parse(player);
                 // Replaces the player address with the direct MP4 address read from the player
                 // XML's file element; before this call VideoUrl holds the player link that Get
                 // built.
-                vi.VideoUrl = Obj1.file; 
+                vi.VideoUrl = xml.file; 
             }
             catch (Exception)
             {
