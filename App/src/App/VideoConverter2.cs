@@ -5,17 +5,17 @@ namespace App
 {
 	class VideoConverter2 : NReco.VideoConverter.FFMpegConverter
 	{
-		ProgressCell pc;
-		VideoInfo v;
+		ProgressCell progressCell;
+		VideoInfo video;
 
 		public ProgressCell ProgressControl {
-			get { return pc; }
-			set { pc=value; }
+			get { return progressCell; }
+			set { progressCell=value; }
 		}
 		
 		public VideoInfo VideoDetails {
-			get { return v; }
-			set { v=value; }
+			get { return video; }
+			set { video=value; }
 		}
 
 		public VideoConverter2()
